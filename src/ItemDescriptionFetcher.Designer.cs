@@ -13,8 +13,8 @@ namespace Taobao.Seller
 		{
 			string url = "http://item.taobao.com/item.htm?id=" + itemId;
 			PageFetcher fetcher = new PageFetcher();
-			fetcher.ff("gb2312");
-			string page = fetcher.cc(url);
+			fetcher.SetCharset("gb2312");
+			string page = fetcher.GetPageText(url);
 			string remarkUrl = ParseContext.GetHandleGroupResultValue(page, "apiItemDesc\".\"(?<RemarkUrl>.+?)\"");
 			if (remarkUrl == "")
 			{
@@ -48,12 +48,12 @@ namespace Taobao.Seller
 					try
 					{
 						fetcher = new PageFetcher();
-						fetcher.ff("gb2312");
+						fetcher.SetCharset("gb2312");
 						if (attempt >= 3)
 						{
-							fetcher.gg("");
+							fetcher.SetProxyAddress("");
 						}
-						string remark = ParseContext.GetHandleGroupResultValue(fetcher.cc(remarkUrl), "var desc=.(?<Remark>.+).;");
+						string remark = ParseContext.GetHandleGroupResultValue(fetcher.GetPageText(remarkUrl), "var desc=.(?<Remark>.+).;");
 						if (remark != "")
 						{
 							remark = Regex.Replace(remark.Replace("\\\r\n", ""), "\\\\{1,20}", "").Replace("\r", "").Replace("\n", "").Replace("\t", "").Trim();
@@ -66,7 +66,7 @@ namespace Taobao.Seller
 					}
 					catch (Exception ex)
 					{
-						Logger.m(ex.ToString());
+						Logger.WriteErrLog(ex.ToString());
 						Thread.CurrentThread.Join(500);
 					}
 				}
@@ -93,8 +93,8 @@ namespace Taobao.Seller
 				url = "http://item.taobao.com/item.htm?id=" + itemId;
 			}
 			PageFetcher fetcher = new PageFetcher();
-			fetcher.ff("gb2312");
-			page = fetcher.cc(url);
+			fetcher.SetCharset("gb2312");
+			page = fetcher.GetPageText(url);
 			string nick = "";
 			if (isTmall)
 			{

@@ -25,7 +25,7 @@ namespace Taobao.Seller
 			}
 			catch (Exception ex)
 			{
-				Logger.m(ex.ToString());
+				Logger.WriteErrLog(ex.ToString());
 				return null;
 			}
 			return ParseLicense(Info);
@@ -61,7 +61,7 @@ namespace Taobao.Seller
 			}
 			catch (Exception ex)
 			{
-				Logger.m(ex.ToString());
+				Logger.WriteErrLog(ex.ToString());
 			}
 			AppEnvironment.d = false;
 			return false;
@@ -88,7 +88,7 @@ namespace Taobao.Seller
 			if ((ID == null))
 			{
 				HardwareInfo info = new HardwareInfo();
-				ID = info.GetCpuID() + info.GetHardDiskID2();
+				ID = info.GetCpuID() + info.GetHardDiskID();
 				if ((ID.Trim() == ""))
 				{
 					ID = info.GetMacAddress();

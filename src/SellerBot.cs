@@ -42,10 +42,10 @@ namespace Taobao.Seller
 		public ArrayList GetShopCategories()
 		{
 			string text = "http://sell.taobao.com/auction/goods/get_shop_category.htm";
-			this.client.ff("gb2312");
+			this.client.SetCharset("gb2312");
 			// All whitespace, including ordinary spaces, is removed before matching, so category
 			// names come back with their spaces removed.
-			ArrayList handleGroupResult = ParseContext.GetHandleGroupResult(this.client.cc(text).Replace("\r\n", "").Replace("\r", "").Replace("\n", "").Replace("\t", "").Replace(" ", ""), "\"text\":.{0,1}\"(?<text>.*?)\".+?\"value\":(?<value>([\\d,]+|\".*?\"))");
+			ArrayList handleGroupResult = ParseContext.GetHandleGroupResult(this.client.GetPageText(text).Replace("\r\n", "").Replace("\r", "").Replace("\n", "").Replace("\t", "").Replace(" ", ""), "\"text\":.{0,1}\"(?<text>.*?)\".+?\"value\":(?<value>([\\d,]+|\".*?\"))");
 			ArrayList arrayList = new ArrayList();
 			string text2 = "";
 			for (int i = 0; i < handleGroupResult.Count; i++)
@@ -91,11 +91,11 @@ namespace Taobao.Seller
 					if (this.isTmall)
 					{
 						// The tick count makes each URL unique from one request to the next.
-						text = this.client.cc("http://sell.tmall.com/auction/goods/goods_on_sale.htm?r=" + DateTime.Now.Ticks.ToString());
+						text = this.client.GetPageText("http://sell.tmall.com/auction/goods/goods_on_sale.htm?r=" + DateTime.Now.Ticks.ToString());
 					}
 					else
 					{
-						text = this.client.cc("http://sell.taobao.com/auction/goods/goods_on_sale.htm?r=" + DateTime.Now.Ticks.ToString());
+						text = this.client.GetPageText("http://sell.taobao.com/auction/goods/goods_on_sale.htm?r=" + DateTime.Now.Ticks.ToString());
 					}
 					string handleGroupResultValue = ParseContext.GetHandleGroupResultValue(text, "<input name='_tb_token_' type='hidden' value='(?<1>.+?)'");
 					if (handleGroupResultValue != null && handleGroupResultValue != "")
@@ -113,7 +113,7 @@ namespace Taobao.Seller
 				}
 				catch (Exception ex)
 				{
-					Logger.m(ex.ToString());
+					Logger.WriteErrLog(ex.ToString());
 					Thread.CurrentThread.Join(10000);
 				}
 			}
@@ -162,7 +162,7 @@ namespace Taobao.Seller
 			string handleGroupResultValue = format;
 			ArrayList arrayList = new ArrayList();
 			string regularExpression = "<td class=.td.3.>(?<ItemContext>.+?)</td>";
-			ArrayList handleGroupResult = ParseContext.GetHandleGroupResult(this.client.cc(handleGroupResultValue), regularExpression);
+			ArrayList handleGroupResult = ParseContext.GetHandleGroupResult(this.client.GetPageText(handleGroupResultValue), regularExpression);
 			for (int i = 0; i < handleGroupResult.Count; i++)
 			{
 				string handleGroupResultValue2 = ((GroupCollection)handleGroupResult[i])["ItemContext"].ToString();
@@ -191,7 +191,7 @@ namespace Taobao.Seller
 				url = "http://sell.taobao.com/auction/goods/goods_on_sale.htm";
 			}
 			string postData = "0=0&_tb_token_=" + token + "&banner=&page=1&orderField=0&orderBy=1&singleId=&singleIdNum=&singleIdMinNum=&action=ViewPersonalSaleItemAction&event_submit_do_delete_goods_on_sale=1&selectedIds=" + itemIds;
-			this.client.dd(url, postData);
+			this.client.GetHtml(url, postData);
 		}
 
 		public void TakeOffShelfItems(ArrayList items, bool tmall, string token)
@@ -213,7 +213,7 @@ namespace Taobao.Seller
 				ShopItem shopItem = (ShopItem)items[i];
 				text = text + "&selectedIds=" + shopItem.b;
 			}
-			this.client.dd(url, text);
+			this.client.GetHtml(url, text);
 		}
 
 		public ArrayList ListInStockItems(int pageNum, string banner, string title)
@@ -225,7 +225,7 @@ namespace Taobao.Seller
 			// Title is encoded with code page 54936 (GB18030). Banner is inserted without
 			// encoding.
 			text = text.Replace("[PageNum]", pageNum.ToString()).Replace("[Banner]", banner).Replace("[Title]", HtmlPage.GetFormatCodeText(title, 54936));
-			string html = this.client.dd(url, text);
+			string html = this.client.GetHtml(url, text);
 			ArrayList handleGroupResult = ParseContext.GetHandleGroupResult(html, regularExpression);
 			for (int i = 0; i < handleGroupResult.Count; i++)
 			{
@@ -257,11 +257,11 @@ namespace Taobao.Seller
 			}
 			// The page is requested before the post and its result is thrown away. Only the post
 			// uses the token passed in.
-			this.client.cc(text);
+			this.client.GetPageText(text);
 			// itemIds is appended as is, so to send more than one id the caller must already have
 			// joined them in the form's own format.
 			string postData = "0=0&_tb_token_=" + token + "&banner=&page=1&orderField=0&orderBy=1&singleId=&singleIdNum=&singleIdMinNum=&action=ViewPersonalSaleItemAction&event_submit_do_off_shelf=1&operate=&pageNO=&recommend=&title=&selectedIds=" + itemIds;
-			this.client.dd(text, postData);
+			this.client.GetHtml(text, postData);
 		}
 
 		/// <summary>
@@ -313,7 +313,7 @@ namespace Taobao.Seller
 				postData += "&endNum=";
 			}
 			postData = postData + "&startPrice=&endPrice=&page=" + pageNum.ToString();
-			string html = this.client.dd(url, postData);
+			string html = this.client.GetHtml(url, postData);
 			totalRecord = ParseContext.GetHandleGroupResultValue(html, ",\"totalRecord\":\"(?<1>.+?)\"");
 			// An empty or "0" total returns an empty list without parsing the body. Callers still
 			// get the raw total through the out parameter.
@@ -399,12 +399,12 @@ namespace Taobao.Seller
 			{
 				text = "http://sell.taobao.com/auction/goods/goods_on_sale.htm";
 			}
-			string text2 = this.client.cc(text);
+			string text2 = this.client.GetPageText(text);
 			// The token comes from the page just fetched, not from FetchSellToken. If the pattern
 			// finds nothing, the result of GetHandleGroupResultValue is placed after _tb_token_=
 			// as it is.
 			string text3 = "0=0&_tb_token_=" + ParseContext.GetHandleGroupResultValue(text2, "name='_tb_token_' type='hidden' value='(?<1>.+?)'") + "&banner=&page=1&orderField=0&orderBy=1&singleId=&singleIdNum=&singleIdMinNum=&action=ViewPersonalSaleItemAction&event_submit_do_up_shelf=1&operate=&pageNO=&recommend=&title=&selectedIds=" + itemIds;
-			text2 = this.client.dd(text, text3);
+			text2 = this.client.GetHtml(text, text3);
 		}
 
 		public void OffShelfAuctionItems(ArrayList items, bool tmall, string token)
@@ -435,7 +435,7 @@ namespace Taobao.Seller
 				}
 				text += shopItem.b;
 			}
-			this.client.dd(url, text);
+			this.client.GetHtml(url, text);
 		}
 
 		public ArrayList ListOnSaleItems(int pageNum, string title, string recommend)
@@ -449,7 +449,7 @@ namespace Taobao.Seller
 			// recommend has ToString called on it, so a null recommend throws before any request
 			// is made.
 			text = text.Replace("[PageNum]", pageNum.ToString()).Replace("[Recommend]", recommend.ToString()).Replace("[Title]", HtmlPage.GetFormatCodeText(title, 54936));
-			string html = this.client.dd(url, text);
+			string html = this.client.GetHtml(url, text);
 			ArrayList handleGroupResult = ParseContext.GetHandleGroupResult(html, regularExpression);
 			for (int i = 0; i < handleGroupResult.Count; i++)
 			{
@@ -498,7 +498,7 @@ namespace Taobao.Seller
 				}
 				text += shopItem.b;
 			}
-			this.client.dd(url, text);
+			this.client.GetHtml(url, text);
 		}
 
 		public void DeleteInStockItemsDefault(ArrayList items, bool tmall)
@@ -523,7 +523,7 @@ namespace Taobao.Seller
 				ShopItem shopItem = (ShopItem)items[i];
 				text = text + "&selectedIds=" + shopItem.b;
 			}
-			this.client.dd(url, text);
+			this.client.GetHtml(url, text);
 		}
 
 		public void RelistItems(ArrayList items, bool tmall, string token)
@@ -547,16 +547,16 @@ namespace Taobao.Seller
 				// takes the item's f value.
 				postData = (postData + "&selectedIds=[ProductID]&stuff_status%3A[ProductID]=5&autoEnd%3A[ProductID]=true&prepayCat%3A[ProductID]=true&goods_num%3A[ProductID]=" + shopItem.f).Replace("[ProductID]", shopItem.b);
 			}
-			// hxjm is set to the same URL that is posted to, and it must be set before dd runs.
+			// Referer is set to the same URL that is posted to, and it must be set before GetHtml runs.
 			if (tmall)
 			{
-				this.client.hxjm = "http://sell.tmall.com/auction/goods/goods_in_stock.htm";
+				this.client.Referer = "http://sell.tmall.com/auction/goods/goods_in_stock.htm";
 			}
 			else
 			{
-				this.client.hxjm = "https://sell.taobao.com/auction/merchandise/auction_list.htm?type=11";
+				this.client.Referer = "https://sell.taobao.com/auction/merchandise/auction_list.htm?type=11";
 			}
-			this.client.dd(text, postData);
+			this.client.GetHtml(text, postData);
 		}
 
 		public void UpShelfAuctionItems(ArrayList items, bool tmall, string token)
@@ -588,13 +588,13 @@ namespace Taobao.Seller
 			// for the post URL.
 			if (tmall)
 			{
-				this.client.hxjm = "http://sell.taobao.com/auction/goods/goods_in_stock.htm";
+				this.client.Referer = "http://sell.taobao.com/auction/goods/goods_in_stock.htm";
 			}
 			else
 			{
-				this.client.hxjm = "http://sell.tmall.com/auction/goods/goods_in_stock.htm";
+				this.client.Referer = "http://sell.tmall.com/auction/goods/goods_in_stock.htm";
 			}
-			this.client.dd(url, text);
+			this.client.GetHtml(url, text);
 		}
 
 		public void DeleteInStockItems(ArrayList items, bool tmall, string token)
@@ -616,7 +616,7 @@ namespace Taobao.Seller
 				ShopItem shopItem = (ShopItem)items[i];
 				text = text + "&selectedIds=" + shopItem.b;
 			}
-			this.client.dd(url, text);
+			this.client.GetHtml(url, text);
 		}
 	}
 }

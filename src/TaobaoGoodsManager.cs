@@ -39,7 +39,7 @@ namespace Taobao.Seller
 
             // The reply is not read. The method returns true with an empty error whenever this
             // call returns.
-            HttpHelper.dd(startUrl, postData);
+            HttpHelper.GetHtml(startUrl, postData);
 
             return true;
 
@@ -60,7 +60,7 @@ namespace Taobao.Seller
             // this query sends query.i as banner.
             postData += "&_tb_token_=" + token + "&pageName=goodsOnSale&orderField=4&banner=" + bb(query.i) + "&orderType=0&singleId=&singleIdNum=&singleIdMinNum=&distributionIds=&action=goodsmanager/GoodsManageAction&event_submit_do_recommend=&event_submit_do_delete=&event_submit_do_off_shelf=&event_submit_do_unrecommend=&event_submit_do_set_lighting_auction=&recommend=&shopCatName=&operate=&pageNO=&searchKeyword=" + bb(query.b) + "&outId=" + bb(query.c) + "&category=&scatid=" + bb(query.h) + "&startNum=" + bb(query.d) + "&endNum=" + bb(query.e) + "&startPrice=" + query.f + "&endPrice=" + query.g + "&page=" + query.a;
 
-            string sourceHtml = HttpHelper.dd(startUrl, postData);
+            string sourceHtml = HttpHelper.GetHtml(startUrl, postData);
 
             // A row counts as an item only if it is a goods-sid tr whose content reaches the 复制链接
             // link. Other rows are skipped.
@@ -148,7 +148,7 @@ namespace Taobao.Seller
             // tells the two edits apart.
             string postData = "0=0&_tb_token_=" + token + "&oldtext=" + oldText + "&newItemPrice=" + newPrice + "&itemId=" + itemId;
 
-            string sourceHtml = HttpHelper.dd(startUrl, postData);
+            string sourceHtml = HttpHelper.GetHtml(startUrl, postData);
 
             // Success is decided only by the presence of the "currentPrice" key. Its value is not
             // compared with newPrice.
@@ -196,7 +196,7 @@ namespace Taobao.Seller
             }
 
             // The reply is not read, so this always returns true once the post is sent.
-            HttpHelper.dd(startUrl, postData);
+            HttpHelper.GetHtml(startUrl, postData);
 
             return true;
 
@@ -216,7 +216,7 @@ namespace Taobao.Seller
             // Same form as the on-sale query, but posted to type=11 and with an empty banner.
             postData += "&_tb_token_=" + token + "&pageName=goodsOnSale&orderField=4&banner=&orderType=0&singleId=&singleIdNum=&singleIdMinNum=&distributionIds=&action=goodsmanager/GoodsManageAction&event_submit_do_recommend=&event_submit_do_delete=&event_submit_do_off_shelf=&event_submit_do_unrecommend=&event_submit_do_set_lighting_auction=&recommend=&shopCatName=&operate=&pageNO=&searchKeyword=" + bb(query.b) + "&outId=" + bb(query.c) + "&category=&scatid=" + bb(query.h) + "&startNum=" + bb(query.d) + "&endNum=" + bb(query.e) + "&startPrice=" + query.f + "&endPrice=" + query.g + "&page=" + query.a;
 
-            string sourceHtml = HttpHelper.dd(startUrl, postData);
+            string sourceHtml = HttpHelper.GetHtml(startUrl, postData);
 
             System.Collections.ArrayList itemMatches = ParseContext.GetHandleGroupResult(sourceHtml, "<tr class=.goods-sid.*?>(?<ItemContext>.+?复制链接</a>.+?)</tr>");
 
@@ -302,7 +302,7 @@ namespace Taobao.Seller
             string startUrl = "http://sell.taobao.com/auction/merchandise/auction_list.json?_input_charset=utf-8&_output_charset=utf-8&action=goodsmanager/GoodsSkuEditAction&event_submit_do_edit_item=1";
             string postData = "0=0&_tb_token_=" + token + "&oldtext=" + oldText + "&newItemNum=" + newQuantity + "&itemId=" + itemId;
 
-            string sourceHtml = HttpHelper.dd(startUrl, postData);
+            string sourceHtml = HttpHelper.GetHtml(startUrl, postData);
 
             // Success needs both a "num" key and the new quantity in quotes somewhere in the
             // reply. For example, newQuantity "5" needs "\"5\"" to appear.
@@ -343,7 +343,7 @@ namespace Taobao.Seller
             }
 
             // The reply is not read, so the result is true whenever this call returns.
-            HttpHelper.dd(startUrl, postData);
+            HttpHelper.GetHtml(startUrl, postData);
 
             return true;
 

@@ -56,13 +56,13 @@ namespace Taobao.Seller
             string url = "http://member1.taobao.com/member/logout.jhtml";
 
 
-            this.helper.Set_RequestEcoding(CharsetName);
+            this.helper.SetCharset(CharsetName);
 
 
             try
             {
 
-                this.GetWebHelper().Get_PageContent(url);
+                this.GetWebHelper().GetPageText(url);
 
 
             }
@@ -90,7 +90,7 @@ namespace Taobao.Seller
 
             helper = new PageFetcher();
             //设置默认编码类型
-            helper.Set_RequestEcoding(CharsetName);
+            helper.SetCharset(CharsetName);
             string param;
             //淘宝登录时提交的字符串参数，多次根据http抓包数据分析出淘宝提交的数据格式，见以下参数数据格式
 
@@ -133,14 +133,14 @@ namespace Taobao.Seller
 
                 }
                 //模拟从淘宝站点登录时点击登录按扭后提交的数据，并获取淘宝返回登录结果
-                string pageContent = GetWebHelper().Post_PageContent(url, param);
+                string pageContent = GetWebHelper().GetHtml(url, param);
 
                 //请注意，该判断比较简陋！！！
                 if (AppEnvironment.Current.Shop.IfMallShop) {
-                    pageContent = GetWebHelper().Get_PageContent("http://sell.tmall.com/auction/goods/goods_on_sale.htm?spm=a1z0e.6651725.0.0.F9gbWC&scm=1028.1.1.20081");
+                    pageContent = GetWebHelper().GetPageText("http://sell.tmall.com/auction/goods/goods_on_sale.htm?spm=a1z0e.6651725.0.0.F9gbWC&scm=1028.1.1.20081");
                 }
                 else {
-                    pageContent = GetWebHelper().Get_PageContent("http://sell.taobao.com/auction/merchandise/auction_list.htm");
+                    pageContent = GetWebHelper().GetPageText("http://sell.taobao.com/auction/merchandise/auction_list.htm");
                 }
                
 

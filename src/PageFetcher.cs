@@ -9,7 +9,7 @@ using System.Text.RegularExpressions;
 
 namespace Taobao.Seller
 {
-	public class webrequesthelper
+	public class PageFetcher
 	{
 		private string boundary = "---------------------------7d8a92c90bb2";
 		public string CookieHeader;
@@ -507,16 +507,16 @@ namespace Taobao.Seller
 				if (cookirstr.Length == 2)
 				{
 					//将新的cookie 最为参数传递给cookies容器
-					container.Add(new Uri("http://youa.baidu.com"), new System.Net.Cookie(cookirstr[0].Trim(), cookirstr[1].Trim()));
-					container.Add(new Uri("http://imgup.mall.baidu.com"), new System.Net.Cookie(cookirstr[0].Trim(), cookirstr[1].Trim()));
+					container.Add(new Uri("http://sell.taobao.com"), new System.Net.Cookie(cookirstr[0].Trim(), cookirstr[1].Trim()));
+					container.Add(new Uri("http://sell.tmall.com"), new System.Net.Cookie(cookirstr[0].Trim(), cookirstr[1].Trim()));
 				}
 				else if (cookirstr.Length > 2)
 				{
 					string tmpvalue;
 					int index = listcook[i].Trim().IndexOf("=");
 					tmpvalue = listcook[i].Trim().Substring(index + 1, (listcook[i].Trim().Length - index) - 1);
-					container.Add(new Uri("http://youa.baidu.com"), new System.Net.Cookie(cookirstr[0].Trim(), tmpvalue));
-					container.Add(new Uri("http://imgup.mall.baidu.com"), new System.Net.Cookie(cookirstr[0].Trim(), tmpvalue));
+					container.Add(new Uri("http://sell.taobao.com"), new System.Net.Cookie(cookirstr[0].Trim(), tmpvalue));
+					container.Add(new Uri("http://sell.tmall.com"), new System.Net.Cookie(cookirstr[0].Trim(), tmpvalue));
 				}
 			}
 			this.SetCookies(container);

@@ -1,0 +1,6 @@
+namespace Taobao.Seller
+{
+	public class BaseClass
+	{
+	}
+}

@@ -1,0 +1,14 @@
+namespace Taobao.Seller
+{
+	internal class LicenseInfo
+	{
+		public string a;
+		public string b;
+		public string c;
+		public string d;
+		public string e;
+		public string f;
+		public string g;
+		public string h;
+	}
+}

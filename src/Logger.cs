@@ -1,0 +1,25 @@
+namespace Taobao.Seller
+{
+	using System;
+	using System.IO;
+
+	internal class Logger
+	{
+		public static void WriteErrLog(string message)
+		{
+			try
+			{
+				Directory.CreateDirectory(AppEnvironment.SystemData());
+				File.AppendAllText(Path.Combine(AppEnvironment.SystemData(), "ErrLog.txt"), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " " + message + Environment.NewLine);
+			}
+			catch
+			{
+			}
+		}
+
+		public static bool StringValueIsNullOrEmpty(string value)
+		{
+			return string.IsNullOrEmpty(value);
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace Taobao.Seller
+{
+	public class ShopSetting
+	{
+		public bool IfMallShop;
+	}
+}
