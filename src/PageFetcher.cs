@@ -339,7 +339,7 @@ namespace Taobao.Seller
 					string fieldName = this.uploadRequestCollection.GetKey(i);
 					for (int n = 1; n <= 12; n++)
 					{
-						fieldName = fieldName.Replace("_N" + i.ToString().PadLeft(2, '0'), "");
+						fieldName = fieldName.Replace("_N" + n.ToString().PadLeft(2, '0'), "");
 					}
 					if (fieldName.CompareTo("num_iid") != 0 && fieldName.CompareTo("iid") != 0)
 					{

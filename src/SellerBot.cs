@@ -56,15 +56,14 @@ namespace Taobao.Seller
 					Value = ((GroupCollection)handleGroupResult[i])["value"].ToString()
 				};
 				// A quoted value marks a parent category, and its unquoted text is kept in text2.
-				// Later numeric values that occur inside text2 are shown as children with a "----"
-				// prefix. A value matches if it is any substring of text2, so "1" matches inside
-				// "12,13".
+				// Later numeric values that are one of the ids in text2 are shown as children with a
+				// "----" prefix.
 				if (item.Value.IndexOf("\"") != -1)
 				{
 					item.Value = item.Value.Replace("\"", "");
 					text2 = item.Value;
 				}
-				else if (text2 != null && text2 != "" && text2.IndexOf(item.Value) != -1)
+				else if (text2 != null && text2 != "" && ("," + text2 + ",").IndexOf("," + item.Value + ",") != -1)
 				{
 					item.Text = "----" + item.Text;
 				}
@@ -75,7 +74,7 @@ namespace Taobao.Seller
 
 		public void TakeOffShelfItemsDefault(ArrayList items)
 		{
-			this.TakeOffShelfItemsByFlag(items, false);
+			this.TakeOffShelfItemsByFlag(items, this.isTmall);
 		}
 
 		public string FetchSellToken(int attempts)
@@ -122,7 +121,7 @@ namespace Taobao.Seller
 
 		public void OffShelfItemDefault(string itemIds)
 		{
-			this.OffShelfItemByFlag(itemIds, false);
+			this.OffShelfItemByFlag(itemIds, this.isTmall);
 		}
 
 		public void TakeOffShelfItemsByFlag(ArrayList items, bool tmall)
@@ -375,7 +374,7 @@ namespace Taobao.Seller
 
 		public void DeleteOnSaleItemsDefault(ArrayList items)
 		{
-			this.DeleteOnSaleItemsByFlag(items, false);
+			this.DeleteOnSaleItemsByFlag(items, this.isTmall);
 		}
 
 		public void DeleteOnSaleItemDefault(string itemIds)
@@ -584,15 +583,13 @@ namespace Taobao.Seller
 				}
 				text += shopItem.b;
 			}
-			// The tmall flag picks the opposite store's in-stock URL for hxjm from the one chosen
-			// for the post URL.
 			if (tmall)
 			{
-				this.client.Referer = "http://sell.taobao.com/auction/goods/goods_in_stock.htm";
+				this.client.Referer = "http://sell.tmall.com/auction/goods/goods_in_stock.htm";
 			}
 			else
 			{
-				this.client.Referer = "http://sell.tmall.com/auction/goods/goods_in_stock.htm";
+				this.client.Referer = "http://sell.taobao.com/auction/goods/goods_in_stock.htm";
 			}
 			this.client.GetHtml(url, text);
 		}

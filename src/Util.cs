@@ -227,7 +227,7 @@ namespace Taobao.Seller
         {
             if (IfRequireTime)
             {
-                return "'" + sqlParamterValue.ToString("yyyy-MM-dd hh:mm") + "'";
+                return "'" + sqlParamterValue.ToString("yyyy-MM-dd HH:mm") + "'";
             }
             return "'" + sqlParamterValue.ToString("yyyy-MM-dd") + "'";
         }

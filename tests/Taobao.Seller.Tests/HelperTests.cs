@@ -97,6 +97,7 @@ public class HelperTests
         Assert.Equal("", Util.FormatSql(null));
         Assert.Equal("'x'", Util.FormatSqlParamter("x"));
         Assert.Equal("", Util.FormatSqlParamter(""));
+        Assert.Equal("'2026-12-18 14:30'", Util.FormatSqlParamter(new DateTime(2026, 12, 18, 14, 30, 0), true));
         Assert.Equal("'2026-12-18'", Util.FormatSqlParamter(new DateTime(2026, 12, 18, 14, 30, 0), false));
     }
 

@@ -36,12 +36,14 @@ public class PageFetcherTests
         {
             fetcher.AddFilePath("pic1", TempFile("item1.jpg", "IMG1"));
             fetcher.AddFilePath("pic2", "missing");
+            fetcher.AddFormField("title_N03", "书");
             fetcher.AddFormField("num_iid", "5");
             fetcher.AddFormField("cidiiold", "7");
             Assert.Equal("发布成功", fetcher.UploadItemImages(server.Url + "publish"));
             string body = server.Served().Body;
             Assert.Contains("name=\"pic1\";filename=\"" + Path.Combine(Path.GetTempPath(), "item1.jpg") + "\"\r\nContent-Type: image/pjpeg\r\n\r\nIMG1\r\n", body);
             Assert.Contains("name=\"pic2\";filename=\"missing\"\r\nContent-Type: image/pjpeg\r\n\r\n\r\n", body);
+            Assert.Contains("name=\"title\"\r\n\r\n书\r\n", body);
             Assert.Contains("name=\"num_iid\"\r\n\r\n5\r\n", body);
             Assert.Contains("name=\"cid\"\r\n\r\n7\r\n", body);
         }
