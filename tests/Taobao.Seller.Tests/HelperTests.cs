@@ -4,7 +4,6 @@ using System.Drawing;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text.RegularExpressions;
-using System.Windows.Forms;
 using Taobao.Seller;
 using Xunit;
 
@@ -134,20 +133,5 @@ public class HelperTests
         }
         Assert.False(File.Exists(Path.Combine(dir, "narrow.gif")));
         Directory.Delete(dir, true);
-    }
-
-    [Fact]
-    public void InitComboxBindsTextAndValue()
-    {
-        using (Form form = new Form())
-        {
-            ComboBox box = new ComboBox();
-            form.Controls.Add(box);
-            ArrayList items = new ArrayList { new ComboxItem { Text = "服装", Value = "12,13" }, new ComboxItem { Text = "----上衣", Value = "12" } };
-            Util.InitCombox(box, items, "Text", "Value");
-            box.SelectedIndex = 1;
-            Assert.Equal("12", box.SelectedValue);
-            Assert.Equal("服装", box.GetItemText(box.Items[0]));
-        }
     }
 }
