@@ -137,6 +137,9 @@ namespace TaobaoStandIn
                     Write(stream, reply);
                     stream.Flush();
                 }
+                catch (EndOfStreamException)
+                {
+                }
                 catch (Exception ex)
                 {
                     Console.Error.WriteLine("stand-in: " + ex.Message);
@@ -152,7 +155,7 @@ namespace TaobaoStandIn
                 int b = stream.ReadByte();
                 if (b == -1)
                 {
-                    throw new IOException("connection closed");
+                    throw new EndOfStreamException();
                 }
                 head.Append((char)b);
             }
