@@ -9,8 +9,9 @@ namespace Taobao.Seller
 		{
 			try
 			{
-				Directory.CreateDirectory(AppEnvironment.SystemData());
-				File.AppendAllText(Path.Combine(AppEnvironment.SystemData(), "ErrLog.txt"), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " " + message + Environment.NewLine);
+				string folder = AppEnvironment.SystemData();
+				Directory.CreateDirectory(folder);
+				File.AppendAllText(Path.Combine(folder, "ErrLog.txt"), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " " + message + Environment.NewLine);
 			}
 			catch
 			{

@@ -88,10 +88,10 @@ public class SellerSiteTests : StandInTest
         Assert.Equal(new[] { "3", "", "520000000003", "中国古代史（上册）", "38.50", "15", "BK-003", "7", "2026-11-08 09:05" }, new[] { total, error, book.a, book.b, book.c, book.d, book.e, book.f, book.h });
         Assert.False(book.j);
         ArrayList cheap = manager.QueryOnSaleGoods(new GoodsQuery { a = 1, b = "T恤", f = "50", g = "60" }, this.Token, out total, out error);
-        Assert.Equal("520000000001", ((GoodsItem)cheap.Cast<GoodsItem>().Single()).a);
+        Assert.Equal("520000000001", cheap.Cast<GoodsItem>().Single().a);
         Assert.Equal("", total);
 
-        GoodsItem hoodie = (GoodsItem)manager.QueryWarehouseGoods(new GoodsQuery { a = 1, h = "12,13", j = true }, this.Token, out total, out error).Cast<GoodsItem>().Single();
+        GoodsItem hoodie = manager.QueryWarehouseGoods(new GoodsQuery { a = 1, h = "12,13", j = true }, this.Token, out total, out error).Cast<GoodsItem>().Single();
         Assert.Equal(new[] { "1", "520000000004", "冬季加厚卫衣", "99.00", "0", "WY-004", "0", "2026-10-20 16:45" }, new[] { total, hoodie.a, hoodie.b, hoodie.c, hoodie.d, hoodie.e, hoodie.f, hoodie.h });
         Assert.True(hoodie.j);
 
