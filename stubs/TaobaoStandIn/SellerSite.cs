@@ -133,7 +133,7 @@ namespace TaobaoStandIn
                         this.Requests.Add(line[0] + " " + url + (headers["Referer"] != null ? " referer=" + headers["Referer"] : "") + (gzip ? " gzip" : ""));
                     }
                     extra.Add("Content-Length: " + reply.Length);
-                    Write(stream, Encoding.ASCII.GetBytes("HTTP/1.1 " + status + "\r\nContent-Type: text/html; charset=GBK\r\nConnection: close\r\n" + string.Join("\r\n", extra) + "\r\n\r\n"));
+                    Write(stream, Encoding.ASCII.GetBytes("HTTP/1.1 " + status + "\r\nContent-Type: text/html; charset=GBK\r\nConnection: close\r\nProxy-Connection: close\r\n" + string.Join("\r\n", extra) + "\r\n\r\n"));
                     Write(stream, reply);
                     stream.Flush();
                 }
