@@ -93,6 +93,7 @@ namespace Taobao.Seller
 				}
 				req.Accept = "*/*";
 				req.Headers.Add("Accept-Language", "zh-cn");
+				req.Headers.Add(this.headerCollection);
 				if (this.AcceptGzip)
 				{
 					req.Headers.Add("Accept-Encoding", "gzip, deflate");
@@ -184,8 +185,9 @@ namespace Taobao.Seller
 			HttpWebRequest httpReq = (HttpWebRequest) WebRequest.Create(sUrl);
 			if (this.proxyUrl != null)
 			{
-				WebProxy proxy = (WebProxy) httpReq.Proxy;
+				WebProxy proxy = new WebProxy();
 				proxy.Address = new Uri(this.proxyUrl);
+				httpReq.Proxy = proxy;
 			}
 			httpReq.ContentType = "multipart/form-data; boundary=" + this.boundary;
 			httpReq.Method = "POST";
@@ -193,6 +195,7 @@ namespace Taobao.Seller
 			httpReq.CookieContainer = this.http_cookie;
 			httpReq.AllowAutoRedirect = true;
 			httpReq.UserAgent = "taobaoa Assistant V2.0";
+			httpReq.Headers.Add(this.headerCollection);
 			Stream reqStream = null;
 			try
 			{
@@ -286,8 +289,9 @@ namespace Taobao.Seller
 				httpReq = (HttpWebRequest) WebRequest.Create(sUrl);
 				if (this.proxyUrl != null)
 				{
-					WebProxy proxy = (WebProxy) httpReq.Proxy;
+					WebProxy proxy = new WebProxy();
 					proxy.Address = new Uri(this.proxyUrl);
+					httpReq.Proxy = proxy;
 				}
 				httpReq.ContentType = "multipart/form-data; boundary=" + this.boundary;
 				httpReq.Method = "POST";
@@ -296,6 +300,7 @@ namespace Taobao.Seller
 				httpReq.AllowAutoRedirect = true;
 				httpReq.UserAgent = "Mozilla/4.0 (compatible; MSIE 8.0; Windows NT 5.1; SV1; .NET CLR 2.0.50727; .NET CLR 1.1.4322)";
 				httpReq.Accept = "image/gif, image/x-xbitmap, image/jpeg, image/pjpeg, application/x-shockwave-flash, application/vnd.ms-excel, application/vnd.ms-powerpoint, application/msword, */*";
+				httpReq.Headers.Add(this.headerCollection);
 				if (this.Referer != null)
 				{
 					httpReq.Referer = this.Referer;
@@ -399,8 +404,9 @@ namespace Taobao.Seller
 			HttpWebRequest httpReq = (HttpWebRequest) WebRequest.Create(sUrl);
 			if (this.proxyUrl != null)
 			{
-				WebProxy proxy = (WebProxy) httpReq.Proxy;
+				WebProxy proxy = new WebProxy();
 				proxy.Address = new Uri(this.proxyUrl);
+				httpReq.Proxy = proxy;
 			}
 			httpReq.ContentType = "text/xml; charset=utf-8";
 			httpReq.Method = "POST";
@@ -410,6 +416,7 @@ namespace Taobao.Seller
 			httpReq.UserAgent = "VCSoapClient";
 			httpReq.Accept = "text/xml, text/html, */*";
 			httpReq.Headers.Add("SOAPAction:");
+			httpReq.Headers.Add(this.headerCollection);
 			httpReq.KeepAlive = true;
 			Stream reqStream = null;
 			try
@@ -459,6 +466,7 @@ namespace Taobao.Seller
 			try
 			{
 				httpReq.CookieContainer = this.http_cookie;
+				httpReq.Headers.Add(this.headerCollection);
 				fReader = System.IO.File.Create(localFile);
 				fWriter = httpReq.GetResponse().GetResponseStream();
 				byte[] buffer = new byte[0x400];
@@ -475,6 +483,7 @@ namespace Taobao.Seller
 			}
 			catch (Exception)
 			{
+				throw;
 			}
 			finally
 			{
@@ -557,8 +566,9 @@ namespace Taobao.Seller
 			HttpWebRequest httpReq = (HttpWebRequest) WebRequest.Create(url);
 			if (this.proxyUrl != null)
 			{
-				WebProxy proxy = (WebProxy) httpReq.Proxy;
+				WebProxy proxy = new WebProxy();
 				proxy.Address = new Uri(this.proxyUrl);
+				httpReq.Proxy = proxy;
 			}
 			httpReq.ContentType = "application/x-www-form-urlencoded";
 			httpReq.Method = "POST";
@@ -569,6 +579,7 @@ namespace Taobao.Seller
 			httpReq.KeepAlive = true;
 			httpReq.Accept = "image/gif, image/x-xbitmap, image/jpeg, image/pjpeg, application/x-shockwave-flash, application/vnd.ms-excel, application/vnd.ms-powerpoint, application/msword, */*";
 			httpReq.Headers.Add("Accept-Language", "zh-cn");
+			httpReq.Headers.Add(this.headerCollection);
 			if (this.Referer != null)
 			{
 				httpReq.Referer = this.Referer;

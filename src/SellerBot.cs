@@ -137,8 +137,7 @@ namespace Taobao.Seller
 		public ArrayList ListCategoryProducts(string categoryId, int pageNum)
 		{
 			string format;
-			// Empty, null and "0" all mean the whole shop. That URL carries no page number, so
-			// pageNum has no effect on it.
+			// Empty, null and "0" all mean the whole shop.
 			if (categoryId != "" && categoryId != null && categoryId != "0")
 			{
 				format = string.Concat(new object[]
@@ -153,7 +152,7 @@ namespace Taobao.Seller
 			}
 			else
 			{
-				format = "http://store.taobao.com/shop/shop_category_product_list_new.htm?type=1&_input_charset=utf-8&cat=0&title=&j=1&rnd=" + DateTime.Now.Ticks.ToString();
+				format = "http://store.taobao.com/shop/shop_category_product_list_new.htm?type=1&page=" + pageNum + "&_input_charset=utf-8&cat=0&title=&j=1&rnd=" + DateTime.Now.Ticks.ToString();
 			}
 			// Neither URL built above contains these placeholders, so these replacements change
 			// nothing.

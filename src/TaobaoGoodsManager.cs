@@ -75,7 +75,7 @@ namespace Taobao.Seller
                 item = new GoodsItem();
 
                 item.a = ParseContext.GetHandleGroupResultValue(itemHtml, "selectedIds:(?<1>.+?)\"");
-                item.b = HttpUtility.HtmlDecode(ParseContext.GetHandleGroupResultValue(itemHtml, "title=\"(?<1>.+?)\""));
+                item.b = ParseContext.GetHandleGroupResultValue(itemHtml, "title=\"(?<1>.+?)\"");
 
                 GoodsItem temp = item;
 
@@ -229,7 +229,7 @@ namespace Taobao.Seller
                 item = new GoodsItem();
 
                 item.a = ParseContext.GetHandleGroupResultValue(itemHtml, "selectedIds:(?<1>.+?)\"");
-                item.b = HttpUtility.HtmlDecode(ParseContext.GetHandleGroupResultValue(itemHtml, "title=\"(?<1>.+?)\""));
+                item.b = ParseContext.GetHandleGroupResultValue(itemHtml, "title=\"(?<1>.+?)\"");
 
                 GoodsItem temp = item;
 
@@ -317,6 +317,16 @@ namespace Taobao.Seller
             else
             {
                 error = ParseContext.GetHandleGroupResultValue(sourceHtml, "\"data\" : \"(?<1>.+?)\"");
+
+                if (error == "")
+                {
+                    error = ParseContext.GetHandleGroupResultValue(sourceHtml, "error\" : \"(?<1>.+?)\"");
+                }
+
+                if (error == "")
+                {
+                    error = sourceHtml;
+                }
             }
 
             return false;

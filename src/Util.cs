@@ -62,14 +62,18 @@ namespace Taobao.Seller
             try
             {
 
-                Bitmap fromImage = new Bitmap(bigImageFileName);
-                if (fromImage.Width <= (int)400 || File.Exists(smallImageFileName))
+                using (Bitmap fromImage = new Bitmap(bigImageFileName))
                 {
-                    return;
-                }
+                    if (fromImage.Width <= (int)400 || File.Exists(smallImageFileName))
+                    {
+                        return;
+                    }
 
-                Bitmap bitmap = new Bitmap(fromImage, (int)(fromImage.Width * scale), (int)(fromImage.Height * scale));
-                bitmap.Save(smallImageFileName, ImageFormat.Gif);
+                    using (Bitmap bitmap = new Bitmap(fromImage, (int)(fromImage.Width * scale), (int)(fromImage.Height * scale)))
+                    {
+                        bitmap.Save(smallImageFileName, ImageFormat.Gif);
+                    }
+                }
             }
             catch (System.Exception)
             {
@@ -97,7 +101,7 @@ namespace Taobao.Seller
             string newWord = word;
             foreach (string deleteItem in deleteWord.Split(new char[] { '$' }))
             {
-                newWord = Regex.Replace(newWord, deleteItem, "");
+                newWord = Regex.Replace(newWord, Regex.Escape(deleteItem), "");
             }
             return newWord;
         }
@@ -134,6 +138,7 @@ namespace Taobao.Seller
             }
             catch (System.Exception)
             {
+                throw;
             }
             finally
             {
@@ -666,6 +671,7 @@ namespace Taobao.Seller
             }
             catch (Exception)
             {
+                throw;
             }
             finally
             {

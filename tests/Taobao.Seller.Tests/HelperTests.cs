@@ -75,6 +75,7 @@ public class HelperTests
         Assert.Equal(1, Util.CompareStr("abc", "ab"));
         Assert.Equal("ab", Util.DeleteEnter("a\r\nb"));
         Assert.Equal("ab", Util.DeleteSpecWord("广告a特价b", "广告$特价"));
+        Assert.Equal("T恤包邮", Util.DeleteSpecWord("T恤(新款)包邮", "(新款)"));
         Assert.Equal("淘宝", Util.GetPartWord("淘宝网", 4));
         Assert.Equal("淘宝网", Util.GetPartWord("淘宝网", 6));
         Assert.Equal(4, Util.GetMultiple(10, 3));

@@ -5,7 +5,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 
-// A loopback HTTP listener that answers one request with a fixed reply and keeps what it was sent.
+// A loopback HTTP listener that answers one request with a fixed reply and status and keeps what it was sent.
 internal sealed class Loopback : IDisposable
 {
     private readonly HttpListener listener = new HttpListener();
@@ -14,7 +14,7 @@ internal sealed class Loopback : IDisposable
     public HttpListenerRequest Request;
     public string Body;
 
-    public Loopback(byte[] reply)
+    public Loopback(byte[] reply, int status = 200)
     {
         TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
@@ -27,6 +27,7 @@ internal sealed class Loopback : IDisposable
             HttpListenerContext context = this.listener.GetContext();
             this.Request = context.Request;
             this.Body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
+            context.Response.StatusCode = status;
             context.Response.OutputStream.Write(reply, 0, reply.Length);
             context.Response.Close();
         });

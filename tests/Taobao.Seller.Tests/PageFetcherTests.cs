@@ -1,4 +1,5 @@
 using System.IO;
+using System.Net;
 using System.Text;
 using Taobao.Seller;
 using Xunit;
@@ -55,26 +56,37 @@ public class PageFetcherTests
     }
 
     [Fact]
-    public void PostSoapRequestPostsXml()
+    public void PostSoapRequestPostsXmlWithAddedHeaders()
     {
         using (Loopback server = new Loopback(Encoding.UTF8.GetBytes("<ok>是</ok>")))
         {
-            Assert.Equal("<ok>是</ok>", new PageFetcher().PostSoapRequest(server.Url + "soap", "<q>商品</q>"));
+            PageFetcher fetcher = new PageFetcher();
+            fetcher.AddHeader("X-Shop", "17");
+            Assert.Equal("<ok>是</ok>", fetcher.PostSoapRequest(server.Url + "soap", "<q>商品</q>"));
             server.Served();
             Assert.Equal("text/xml; charset=utf-8", server.Request.ContentType);
             Assert.NotNull(server.Request.Headers["SOAPAction"]);
+            Assert.Equal("17", server.Request.Headers["X-Shop"]);
             Assert.Equal("<q>商品</q>", server.Body);
         }
     }
 
     [Fact]
-    public void DownloadFileSavesTheReply()
+    public void DownloadFileSavesTheReplyOrThrows()
     {
+        string path = Path.Combine(Path.GetTempPath(), "download.bin");
         using (Loopback server = new Loopback(new byte[] { 1, 2, 3, 0, 255 }))
         {
-            string path = Path.Combine(Path.GetTempPath(), "download.bin");
             new PageFetcher().DownloadFile(server.Url + "f.bin", path);
             Assert.Equal(new byte[] { 1, 2, 3, 0, 255 }, File.ReadAllBytes(path));
+        }
+        using (Loopback server = new Loopback(new byte[0], 404))
+        {
+            Assert.Throws<WebException>(() => new PageFetcher().DownloadFile(server.Url + "gone.jpg", path));
+        }
+        using (Loopback server = new Loopback(new byte[0], 404))
+        {
+            Assert.Throws<WebException>(() => Util.DownloadFile(server.Url + "gone.jpg", path));
         }
     }
 }

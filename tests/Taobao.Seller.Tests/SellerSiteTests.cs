@@ -6,6 +6,7 @@ using System.Text;
 using System.Web;
 using System.Windows.Forms;
 using Taobao.Seller;
+using TaobaoStandIn;
 using Xunit;
 
 public class SellerSiteTests : StandInTest
@@ -59,6 +60,24 @@ public class SellerSiteTests : StandInTest
         ShopItem[] inStock = bot.ListInStockItems(1, "", "").Cast<ShopItem>().ToArray();
         Assert.Equal(new[] { "520000000004", "520000000005" }, inStock.Select(i => i.b));
         Assert.Equal(new[] { "冬季加厚卫衣", "99.00", "0" }, new[] { inStock[0].d, inStock[0].e, inStock[0].f });
+        this.Site.Shop.PageSize = 2;
+        Assert.Equal("520000000001", bot.ListCategoryProducts("", 2).Cast<ShopItem>().Single().b);
+    }
+
+    [Fact]
+    public void AFetchersOwnProxyCarriesOnlyItsOwnRequests()
+    {
+        using (SellerSite other = new SellerSite(0, Account, "secret123", new string[0]))
+        {
+            PageFetcher own = new PageFetcher();
+            own.SetCharset("gb2312");
+            own.SetProxyAddress(other.ProxyUrl);
+            Assert.Contains("您输入的密码和账户名不匹配", own.GetHtml("http://login.taobao.com/member/login.jhtml", "TPL_username=x&TPL_password=y"));
+            PageFetcher plain = new PageFetcher();
+            plain.SetCharset("gb2312");
+            Assert.Contains("中国古代史（上册）", plain.GetPageText("http://item.taobao.com/item.htm?id=520000000003"));
+            Assert.Single(other.Requests);
+        }
     }
 
     [Fact]
