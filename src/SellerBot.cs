@@ -41,29 +41,29 @@ namespace Taobao.Seller
 
 		public ArrayList GetShopCategories()
 		{
-			string text = "http://sell.taobao.com/auction/goods/get_shop_category.htm";
+			string url = "http://sell.taobao.com/auction/goods/get_shop_category.htm";
 			this.client.SetCharset("gb2312");
 			// All whitespace, including ordinary spaces, is removed before matching, so category
 			// names come back with their spaces removed.
-			ArrayList handleGroupResult = ParseContext.GetHandleGroupResult(this.client.GetPageText(text).Replace("\r\n", "").Replace("\r", "").Replace("\n", "").Replace("\t", "").Replace(" ", ""), "\"text\":.{0,1}\"(?<text>.*?)\".+?\"value\":(?<value>([\\d,]+|\".*?\"))");
+			ArrayList categoryMatches = ParseContext.GetHandleGroupResult(this.client.GetPageText(url).Replace("\r\n", "").Replace("\r", "").Replace("\n", "").Replace("\t", "").Replace(" ", ""), "\"text\":.{0,1}\"(?<text>.*?)\".+?\"value\":(?<value>([\\d,]+|\".*?\"))");
 			ArrayList arrayList = new ArrayList();
-			string text2 = "";
-			for (int i = 0; i < handleGroupResult.Count; i++)
+			string childIds = "";
+			for (int i = 0; i < categoryMatches.Count; i++)
 			{
 				ComboxItem item = new ComboxItem
 				{
-					Text = ((GroupCollection)handleGroupResult[i])["text"].ToString(),
-					Value = ((GroupCollection)handleGroupResult[i])["value"].ToString()
+					Text = ((GroupCollection)categoryMatches[i])["text"].ToString(),
+					Value = ((GroupCollection)categoryMatches[i])["value"].ToString()
 				};
-				// A quoted value marks a parent category, and its unquoted text is kept in text2.
-				// Later numeric values that are one of the ids in text2 are shown as children with a
+				// A quoted value marks a parent category, and its unquoted value is kept in childIds.
+				// Later numeric values that are one of the ids in childIds are shown as children with a
 				// "----" prefix.
 				if (item.Value.IndexOf("\"") != -1)
 				{
 					item.Value = item.Value.Replace("\"", "");
-					text2 = item.Value;
+					childIds = item.Value;
 				}
-				else if (text2 != null && text2 != "" && ("," + text2 + ",").IndexOf("," + item.Value + ",") != -1)
+				else if (childIds != null && childIds != "" && ("," + childIds + ",").IndexOf("," + item.Value + ",") != -1)
 				{
 					item.Text = "----" + item.Text;
 				}
@@ -86,25 +86,25 @@ namespace Taobao.Seller
 			{
 				try
 				{
-					string text;
+					string html;
 					if (this.isTmall)
 					{
 						// The tick count makes each URL unique from one request to the next.
-						text = this.client.GetPageText("http://sell.tmall.com/auction/goods/goods_on_sale.htm?r=" + DateTime.Now.Ticks.ToString());
+						html = this.client.GetPageText("http://sell.tmall.com/auction/goods/goods_on_sale.htm?r=" + DateTime.Now.Ticks.ToString());
 					}
 					else
 					{
-						text = this.client.GetPageText("http://sell.taobao.com/auction/goods/goods_on_sale.htm?r=" + DateTime.Now.Ticks.ToString());
+						html = this.client.GetPageText("http://sell.taobao.com/auction/goods/goods_on_sale.htm?r=" + DateTime.Now.Ticks.ToString());
 					}
-					string handleGroupResultValue = ParseContext.GetHandleGroupResultValue(text, "<input name='_tb_token_' type='hidden' value='(?<1>.+?)'");
-					if (handleGroupResultValue != null && handleGroupResultValue != "")
+					string token = ParseContext.GetHandleGroupResultValue(html, "<input name='_tb_token_' type='hidden' value='(?<1>.+?)'");
+					if (token != null && token != "")
 					{
-						return handleGroupResultValue;
+						return token;
 					}
 					// When the page says the security control must be installed, "" is returned at
 					// once and no further attempts are made. Callers can't tell this apart from
 					// running out of attempts.
-					if (text.IndexOf("您需要安装安全控件，才可使用安全登录") != -1)
+					if (html.IndexOf("您需要安装安全控件，才可使用安全登录") != -1)
 					{
 						return "";
 					}
@@ -136,41 +136,32 @@ namespace Taobao.Seller
 
 		public ArrayList ListCategoryProducts(string categoryId, int pageNum)
 		{
-			string format;
+			string url;
 			// Empty, null and "0" all mean the whole shop.
 			if (categoryId != "" && categoryId != null && categoryId != "0")
 			{
-				format = string.Concat(new object[]
-				{
-					"http://store.taobao.com/shop/shop_category_product_list_new.htm?type=1&page=",
-					pageNum,
-					"&_input_charset=utf-8&cat=",
-					categoryId,
-					"&title=&j=1&rnd=",
-					DateTime.Now.Ticks.ToString()
-				});
+				url = "http://store.taobao.com/shop/shop_category_product_list_new.htm?type=1&page=" + pageNum + "&_input_charset=utf-8&cat=" + categoryId + "&title=&j=1&rnd=" + DateTime.Now.Ticks.ToString();
 			}
 			else
 			{
-				format = "http://store.taobao.com/shop/shop_category_product_list_new.htm?type=1&page=" + pageNum + "&_input_charset=utf-8&cat=0&title=&j=1&rnd=" + DateTime.Now.Ticks.ToString();
+				url = "http://store.taobao.com/shop/shop_category_product_list_new.htm?type=1&page=" + pageNum + "&_input_charset=utf-8&cat=0&title=&j=1&rnd=" + DateTime.Now.Ticks.ToString();
 			}
 			// Neither URL built above contains these placeholders, so these replacements change
 			// nothing.
-			format = format.Replace("[PageNum]", pageNum.ToString()).Replace("[CategoryID]", categoryId);
-			string handleGroupResultValue = format;
+			url = url.Replace("[PageNum]", pageNum.ToString()).Replace("[CategoryID]", categoryId);
 			ArrayList arrayList = new ArrayList();
 			string regularExpression = "<td class=.td.3.>(?<ItemContext>.+?)</td>";
-			ArrayList handleGroupResult = ParseContext.GetHandleGroupResult(this.client.GetPageText(handleGroupResultValue), regularExpression);
-			for (int i = 0; i < handleGroupResult.Count; i++)
+			ArrayList itemMatches = ParseContext.GetHandleGroupResult(this.client.GetPageText(url), regularExpression);
+			for (int i = 0; i < itemMatches.Count; i++)
 			{
-				string handleGroupResultValue2 = ((GroupCollection)handleGroupResult[i])["ItemContext"].ToString();
+				string itemHtml = ((GroupCollection)itemMatches[i])["ItemContext"].ToString();
 				// The same href pattern is matched three times: once for the URL, once for the
 				// item id and once for the database tag.
 				ShopItem item = new ShopItem
 				{
-					a = ParseContext.GetHandleGroupResultValue(handleGroupResultValue2, "href=.(?<Url>.+?)\""),
-					b = new ItemUrlParser().GetItemId(ParseContext.GetHandleGroupResultValue(handleGroupResultValue2, "href=.(?<Url>.+?)\"")),
-					c = new ItemUrlParser().GetDatabaseTag(ParseContext.GetHandleGroupResultValue(handleGroupResultValue2, "href=.(?<Url>.+?)\""))
+					a = ParseContext.GetHandleGroupResultValue(itemHtml, "href=.(?<Url>.+?)\""),
+					b = new ItemUrlParser().GetItemId(ParseContext.GetHandleGroupResultValue(itemHtml, "href=.(?<Url>.+?)\"")),
+					c = new ItemUrlParser().GetDatabaseTag(ParseContext.GetHandleGroupResultValue(itemHtml, "href=.(?<Url>.+?)\""))
 				};
 				arrayList.Add(item);
 			}
@@ -205,13 +196,13 @@ namespace Taobao.Seller
 			}
 			// Each item adds its own selectedIds pair, so the form carries the key repeated. An
 			// empty list still posts the form with no ids.
-			string text = "0=0&_tb_token_=" + token + "&banner=&page=1&orderField=0&orderBy=1&singleId=&singleIdNum=&singleIdMinNum=&action=ViewPersonalSaleItemAction&event_submit_do_off_shelf=1&operate=&pageNO=&recommend=&title=";
+			string postData = "0=0&_tb_token_=" + token + "&banner=&page=1&orderField=0&orderBy=1&singleId=&singleIdNum=&singleIdMinNum=&action=ViewPersonalSaleItemAction&event_submit_do_off_shelf=1&operate=&pageNO=&recommend=&title=";
 			for (int i = 0; i < items.Count; i++)
 			{
 				ShopItem shopItem = (ShopItem)items[i];
-				text = text + "&selectedIds=" + shopItem.b;
+				postData = postData + "&selectedIds=" + shopItem.b;
 			}
-			this.client.GetHtml(url, text);
+			this.client.GetHtml(url, postData);
 		}
 
 		public ArrayList ListInStockItems(int pageNum, string banner, string title)
@@ -219,23 +210,23 @@ namespace Taobao.Seller
 			ArrayList arrayList = new ArrayList();
 			string url = "http://sell.taobao.com/auction/goods/goods_in_stock.htm";
 			string regularExpression = "<INPUT NAME=.selectedIds(?<ItemContext>.+?编辑宝贝.+?)</tr>";
-			string text = "banner=[Banner]&page=[PageNum]&orderField=0&orderBy=1&singleId=&singleIdNum=&singleIdMinNum=&x_id=1146a7243c43f57ed1dc8fc1862376824&isarchive=false&action=ViewPersonalSaleItemAction&recently=true&title=[Title]&operate=&pageNO=";
+			string postData = "banner=[Banner]&page=[PageNum]&orderField=0&orderBy=1&singleId=&singleIdNum=&singleIdMinNum=&x_id=1146a7243c43f57ed1dc8fc1862376824&isarchive=false&action=ViewPersonalSaleItemAction&recently=true&title=[Title]&operate=&pageNO=";
 			// Title is encoded with code page 54936 (GB18030). Banner is inserted without
 			// encoding.
-			text = text.Replace("[PageNum]", pageNum.ToString()).Replace("[Banner]", banner).Replace("[Title]", HtmlPage.GetFormatCodeText(title, 54936));
-			string html = this.client.GetHtml(url, text);
-			ArrayList handleGroupResult = ParseContext.GetHandleGroupResult(html, regularExpression);
-			for (int i = 0; i < handleGroupResult.Count; i++)
+			postData = postData.Replace("[PageNum]", pageNum.ToString()).Replace("[Banner]", banner).Replace("[Title]", HtmlPage.GetFormatCodeText(title, 54936));
+			string html = this.client.GetHtml(url, postData);
+			ArrayList itemMatches = ParseContext.GetHandleGroupResult(html, regularExpression);
+			for (int i = 0; i < itemMatches.Count; i++)
 			{
-				string handleGroupResultValue = ((GroupCollection)handleGroupResult[i])["ItemContext"].ToString();
+				string itemHtml = ((GroupCollection)itemMatches[i])["ItemContext"].ToString();
 				ShopItem item = new ShopItem
 				{
-					a = ParseContext.GetHandleGroupResultValue(handleGroupResultValue, "<A HREF=.(?<Url>[^<>]+?). .{1,50}编辑宝贝"),
-					b = new ItemUrlParser().GetItemId(ParseContext.GetHandleGroupResultValue(handleGroupResultValue, "<A HREF=.(?<Url>[^<>]+?). .{1,50}编辑宝贝")),
-					c = new ItemUrlParser().GetDatabaseTag(ParseContext.GetHandleGroupResultValue(handleGroupResultValue, "<A HREF=.(?<Url>[^<>]+?). .{1,50}编辑宝贝")),
-					d = HttpUtility.HtmlDecode(ParseContext.GetHandleGroupResultValue(handleGroupResultValue, "title=.(?<Title>.+?).>")),
-					e = ParseContext.GetHandleGroupResultValue(handleGroupResultValue, "<td>(?<Price>[^<>]{1,10})元"),
-					f = ParseContext.GetHandleGroupResultValue(handleGroupResultValue, "value=.(?<Quantity>.{1,8}). size=.4. maxlength=.6.")
+					a = ParseContext.GetHandleGroupResultValue(itemHtml, "<A HREF=.(?<Url>[^<>]+?). .{1,50}编辑宝贝"),
+					b = new ItemUrlParser().GetItemId(ParseContext.GetHandleGroupResultValue(itemHtml, "<A HREF=.(?<Url>[^<>]+?). .{1,50}编辑宝贝")),
+					c = new ItemUrlParser().GetDatabaseTag(ParseContext.GetHandleGroupResultValue(itemHtml, "<A HREF=.(?<Url>[^<>]+?). .{1,50}编辑宝贝")),
+					d = HttpUtility.HtmlDecode(ParseContext.GetHandleGroupResultValue(itemHtml, "title=.(?<Title>.+?).>")),
+					e = ParseContext.GetHandleGroupResultValue(itemHtml, "<td>(?<Price>[^<>]{1,10})元"),
+					f = ParseContext.GetHandleGroupResultValue(itemHtml, "value=.(?<Quantity>.{1,8}). size=.4. maxlength=.6.")
 				};
 				arrayList.Add(item);
 			}
@@ -244,22 +235,22 @@ namespace Taobao.Seller
 
 		public void OffShelfItems(string itemIds, bool tmall, string token)
 		{
-			string text;
+			string url;
 			if (tmall)
 			{
-				text = "http://sell.tmall.com/auction/goods/goods_on_sale.htm";
+				url = "http://sell.tmall.com/auction/goods/goods_on_sale.htm";
 			}
 			else
 			{
-				text = "http://sell.taobao.com/auction/goods/goods_on_sale.htm";
+				url = "http://sell.taobao.com/auction/goods/goods_on_sale.htm";
 			}
 			// The page is requested before the post and its result is thrown away. Only the post
 			// uses the token passed in.
-			this.client.GetPageText(text);
+			this.client.GetPageText(url);
 			// itemIds is appended as is, so to send more than one id the caller must already have
 			// joined them in the form's own format.
 			string postData = "0=0&_tb_token_=" + token + "&banner=&page=1&orderField=0&orderBy=1&singleId=&singleIdNum=&singleIdMinNum=&action=ViewPersonalSaleItemAction&event_submit_do_off_shelf=1&operate=&pageNO=&recommend=&title=&selectedIds=" + itemIds;
-			this.client.GetHtml(text, postData);
+			this.client.GetHtml(url, postData);
 		}
 
 		/// <summary>
@@ -279,21 +270,7 @@ namespace Taobao.Seller
 			{
 				url = "http://sell.taobao.com/auction/commodity/auction_list.htm?type=1";
 			}
-			string postData = "0=0";
-			postData = string.Concat(new string[]
-			{
-				postData,
-				"&_tb_token_=",
-				token,
-				"&orderField=publishTime&status=",
-				status,
-				"&orderType=desc&oldPage=0&type=1&isFirstLogin=false&shopCatName=&searchKeyword=",
-				HtmlPage.GetFormatCodeText(keyword, 54936),
-				"&outID=",
-				HtmlPage.GetFormatCodeText(outerId, 54936),
-				"&category=&scatid=",
-				shopCategoryId
-			});
+			string postData = "0=0&_tb_token_=" + token + "&orderField=publishTime&status=" + status + "&orderType=desc&oldPage=0&type=1&isFirstLogin=false&shopCatName=&searchKeyword=" + HtmlPage.GetFormatCodeText(keyword, 54936) + "&outID=" + HtmlPage.GetFormatCodeText(outerId, 54936) + "&category=&scatid=" + shopCategoryId;
 			if (startNum >= 0)
 			{
 				postData = postData + "&startNum=" + startNum.ToString();
@@ -320,42 +297,42 @@ namespace Taobao.Seller
 				return new ArrayList();
 			}
 			ArrayList arrayList = new ArrayList();
-			string handleGroupResultValue = ParseContext.GetHandleGroupResultValue(html, "(?<1>\"items\":.+?)</script>");
-			string handleGroupResultValue2 = ParseContext.GetHandleGroupResultValue(handleGroupResultValue, "\"items\": \\[\\{\"(?<1>.+?)\"");
-			int length = handleGroupResultValue.Length;
-			int num = 0;
+			string itemsJson = ParseContext.GetHandleGroupResultValue(html, "(?<1>\"items\":.+?)</script>");
+			string firstKey = ParseContext.GetHandleGroupResultValue(itemsJson, "\"items\": \\[\\{\"(?<1>.+?)\"");
+			int length = itemsJson.Length;
+			int keyIndex = 0;
 			// Splits the items JSON text on the first key of the first item. Each chunk runs from
 			// just past one occurrence of that quoted key to the next, and the last chunk runs to
 			// one character before the end. The start of 10 past the key length skips the "items":
 			// [{" prefix. When no further key is found, i jumps to length and the loop ends.
-			for (int i = handleGroupResultValue2.Length + 10; i < length; i = (num != -1) ? (num + handleGroupResultValue2.Length + 2) : length)
+			for (int i = firstKey.Length + 10; i < length; i = (keyIndex != -1) ? (keyIndex + firstKey.Length + 2) : length)
 			{
-				string text = "";
-				num = handleGroupResultValue.IndexOf("\"" + handleGroupResultValue2 + "\"", i);
-				if (num != -1)
+				string chunk = "";
+				keyIndex = itemsJson.IndexOf("\"" + firstKey + "\"", i);
+				if (keyIndex != -1)
 				{
-					if (num - i > 0)
+					if (keyIndex - i > 0)
 					{
-						text = handleGroupResultValue.Substring(i, num - i);
+						chunk = itemsJson.Substring(i, keyIndex - i);
 					}
 				}
 				else if (length - 1 - i > 0)
 				{
-					text = handleGroupResultValue.Substring(i, length - 1 - i);
+					chunk = itemsJson.Substring(i, length - 1 - i);
 				}
 				// A chunk under 50 characters is taken as the end of the item list, and any chunks
 				// after it are not read.
-				if (text.Length < 50)
+				if (chunk.Length < 50)
 				{
 					break;
 				}
 				ShopItem item = new ShopItem
 				{
-					b = new ItemUrlParser().GetItemId(ParseContext.GetHandleGroupResultValue(text, "\"id\":\"(?<1>.+?)\"")),
-					d = HttpUtility.HtmlDecode(ParseContext.GetHandleGroupResultValue(text, "\"title\".+?\"content\":\"(?<1>.+?)\"")),
-					e = ParseContext.GetHandleGroupResultValue(text, "\"price\".+?value\":\"(?<1>.+?)\""),
-					f = ParseContext.GetHandleGroupResultValue(text, "\"quantity\":.+?\"value\":\"(?<1>.+?)\""),
-					g = ParseContext.GetHandleGroupResultValue(text, "\"saleQuantity\".+?\"(?<1>.+?)\"")
+					b = new ItemUrlParser().GetItemId(ParseContext.GetHandleGroupResultValue(chunk, "\"id\":\"(?<1>.+?)\"")),
+					d = HttpUtility.HtmlDecode(ParseContext.GetHandleGroupResultValue(chunk, "\"title\".+?\"content\":\"(?<1>.+?)\"")),
+					e = ParseContext.GetHandleGroupResultValue(chunk, "\"price\".+?value\":\"(?<1>.+?)\""),
+					f = ParseContext.GetHandleGroupResultValue(chunk, "\"quantity\":.+?\"value\":\"(?<1>.+?)\""),
+					g = ParseContext.GetHandleGroupResultValue(chunk, "\"saleQuantity\".+?\"(?<1>.+?)\"")
 				};
 				arrayList.Add(item);
 			}
@@ -388,21 +365,21 @@ namespace Taobao.Seller
 
 		public void PutOnShelfItem(string itemIds, bool tmall)
 		{
-			string text;
+			string url;
 			if (tmall)
 			{
-				text = "http://sell.tmall.com/auction/goods/goods_on_sale.htm";
+				url = "http://sell.tmall.com/auction/goods/goods_on_sale.htm";
 			}
 			else
 			{
-				text = "http://sell.taobao.com/auction/goods/goods_on_sale.htm";
+				url = "http://sell.taobao.com/auction/goods/goods_on_sale.htm";
 			}
-			string text2 = this.client.GetPageText(text);
+			string html = this.client.GetPageText(url);
 			// The token comes from the page just fetched, not from FetchSellToken. If the pattern
 			// finds nothing, the result of GetHandleGroupResultValue is placed after _tb_token_=
 			// as it is.
-			string text3 = "0=0&_tb_token_=" + ParseContext.GetHandleGroupResultValue(text2, "name='_tb_token_' type='hidden' value='(?<1>.+?)'") + "&banner=&page=1&orderField=0&orderBy=1&singleId=&singleIdNum=&singleIdMinNum=&action=ViewPersonalSaleItemAction&event_submit_do_up_shelf=1&operate=&pageNO=&recommend=&title=&selectedIds=" + itemIds;
-			text2 = this.client.GetHtml(text, text3);
+			string postData = "0=0&_tb_token_=" + ParseContext.GetHandleGroupResultValue(html, "name='_tb_token_' type='hidden' value='(?<1>.+?)'") + "&banner=&page=1&orderField=0&orderBy=1&singleId=&singleIdNum=&singleIdMinNum=&action=ViewPersonalSaleItemAction&event_submit_do_up_shelf=1&operate=&pageNO=&recommend=&title=&selectedIds=" + itemIds;
+			this.client.GetHtml(url, postData);
 		}
 
 		public void OffShelfAuctionItems(ArrayList items, bool tmall, string token)
@@ -419,21 +396,21 @@ namespace Taobao.Seller
 			// These auction-list forms join the ids with commas in a single selectedItemIds field.
 			// The goods forms instead repeat selectedIds once per item. An empty list posts the
 			// form with no selectedItemIds field.
-			string text = "0=0&_tb_token_=" + token + "&orderField=publishTime&status=onSale&orderType=desc&oldPage=0&type=1&isFirstLogin=false&shopCatName=&searchKeyword=&outID=&category=&scatid=&startNum=&endNum=&startPrice=&endPrice=&event_submit_do_execute_off_shelf=1&action=goodsmanager%2FGoodsOffShelfAction&name=off&page=1";
+			string postData = "0=0&_tb_token_=" + token + "&orderField=publishTime&status=onSale&orderType=desc&oldPage=0&type=1&isFirstLogin=false&shopCatName=&searchKeyword=&outID=&category=&scatid=&startNum=&endNum=&startPrice=&endPrice=&event_submit_do_execute_off_shelf=1&action=goodsmanager%2FGoodsOffShelfAction&name=off&page=1";
 			for (int i = 0; i < items.Count; i++)
 			{
 				ShopItem shopItem = (ShopItem)items[i];
 				if (i == 0)
 				{
-					text += "&selectedItemIds=";
+					postData += "&selectedItemIds=";
 				}
 				else
 				{
-					text += ",";
+					postData += ",";
 				}
-				text += shopItem.b;
+				postData += shopItem.b;
 			}
-			this.client.GetHtml(url, text);
+			this.client.GetHtml(url, postData);
 		}
 
 		public ArrayList ListOnSaleItems(int pageNum, string title, string recommend)
@@ -443,23 +420,23 @@ namespace Taobao.Seller
 			// A row is taken only if its span includes the edit-item label. Rows without it are
 			// skipped.
 			string regularExpression = "<input[^<>]+?selectedIds(?<ItemContext>.+?编辑宝贝.+?)</tr>";
-			string text = "banner=&page=[PageNum]&orderField=0&orderBy=1&singleId=&singleIdNum=&singleIdMinNum=&action=ViewPersonalSaleItemAction&recommend=[Recommend]&title=[Title]&operate=&pageNO=";
+			string postData = "banner=&page=[PageNum]&orderField=0&orderBy=1&singleId=&singleIdNum=&singleIdMinNum=&action=ViewPersonalSaleItemAction&recommend=[Recommend]&title=[Title]&operate=&pageNO=";
 			// recommend has ToString called on it, so a null recommend throws before any request
 			// is made.
-			text = text.Replace("[PageNum]", pageNum.ToString()).Replace("[Recommend]", recommend.ToString()).Replace("[Title]", HtmlPage.GetFormatCodeText(title, 54936));
-			string html = this.client.GetHtml(url, text);
-			ArrayList handleGroupResult = ParseContext.GetHandleGroupResult(html, regularExpression);
-			for (int i = 0; i < handleGroupResult.Count; i++)
+			postData = postData.Replace("[PageNum]", pageNum.ToString()).Replace("[Recommend]", recommend.ToString()).Replace("[Title]", HtmlPage.GetFormatCodeText(title, 54936));
+			string html = this.client.GetHtml(url, postData);
+			ArrayList itemMatches = ParseContext.GetHandleGroupResult(html, regularExpression);
+			for (int i = 0; i < itemMatches.Count; i++)
 			{
-				string handleGroupResultValue = ((GroupCollection)handleGroupResult[i])["ItemContext"].ToString();
+				string itemHtml = ((GroupCollection)itemMatches[i])["ItemContext"].ToString();
 				ShopItem item = new ShopItem
 				{
-					a = ParseContext.GetHandleGroupResultValue(handleGroupResultValue, "<A HREF=.(?<Url>[^<>]+?). .{1,50}编辑宝贝"),
-					b = new ItemUrlParser().GetItemId(ParseContext.GetHandleGroupResultValue(handleGroupResultValue, "<A HREF=.(?<Url>[^<>]+?). .{1,50}编辑宝贝")),
-					c = new ItemUrlParser().GetDatabaseTag(ParseContext.GetHandleGroupResultValue(handleGroupResultValue, "<A HREF=.(?<Url>[^<>]+?). .{1,50}编辑宝贝")),
-					d = HttpUtility.HtmlDecode(ParseContext.GetHandleGroupResultValue(handleGroupResultValue, "title=.(?<Title>.+?).>")),
-					e = ParseContext.GetHandleGroupResultValue(handleGroupResultValue, "</strong></font><br>(?<Price>.{1,10})元"),
-					f = ParseContext.GetHandleGroupResultValue(handleGroupResultValue, "goods.num[^<>]+?value=.(?<Quantity>.{1,8})\"")
+					a = ParseContext.GetHandleGroupResultValue(itemHtml, "<A HREF=.(?<Url>[^<>]+?). .{1,50}编辑宝贝"),
+					b = new ItemUrlParser().GetItemId(ParseContext.GetHandleGroupResultValue(itemHtml, "<A HREF=.(?<Url>[^<>]+?). .{1,50}编辑宝贝")),
+					c = new ItemUrlParser().GetDatabaseTag(ParseContext.GetHandleGroupResultValue(itemHtml, "<A HREF=.(?<Url>[^<>]+?). .{1,50}编辑宝贝")),
+					d = HttpUtility.HtmlDecode(ParseContext.GetHandleGroupResultValue(itemHtml, "title=.(?<Title>.+?).>")),
+					e = ParseContext.GetHandleGroupResultValue(itemHtml, "</strong></font><br>(?<Price>.{1,10})元"),
+					f = ParseContext.GetHandleGroupResultValue(itemHtml, "goods.num[^<>]+?value=.(?<Quantity>.{1,8})\"")
 				};
 				arrayList.Add(item);
 			}
@@ -482,21 +459,21 @@ namespace Taobao.Seller
 			{
 				url = "http://sell.taobao.com/auction/commodity/auction_list.htm?type=1";
 			}
-			string text = "0=0&_tb_token_=" + token + "&orderField=publishTime&status=onSale&orderType=desc&oldPage=0&type=1&isFirstLogin=false&shopCatName=&searchKeyword=&outID=&category=&scatid=&startNum=&endNum=&startPrice=&endPrice=&event_submit_do_execute_delete=1&action=goodsmanager%2FGoodsDeleteAction&name=delete&page=1";
+			string postData = "0=0&_tb_token_=" + token + "&orderField=publishTime&status=onSale&orderType=desc&oldPage=0&type=1&isFirstLogin=false&shopCatName=&searchKeyword=&outID=&category=&scatid=&startNum=&endNum=&startPrice=&endPrice=&event_submit_do_execute_delete=1&action=goodsmanager%2FGoodsDeleteAction&name=delete&page=1";
 			for (int i = 0; i < items.Count; i++)
 			{
 				ShopItem shopItem = (ShopItem)items[i];
 				if (i == 0)
 				{
-					text += "&selectedItemIds=";
+					postData += "&selectedItemIds=";
 				}
 				else
 				{
-					text += ",";
+					postData += ",";
 				}
-				text += shopItem.b;
+				postData += shopItem.b;
 			}
-			this.client.GetHtml(url, text);
+			this.client.GetHtml(url, postData);
 		}
 
 		public void DeleteInStockItemsDefault(ArrayList items, bool tmall)
@@ -515,25 +492,25 @@ namespace Taobao.Seller
 			{
 				url = "http://sell.taobao.com/auction/goods/goods_on_sale.htm";
 			}
-			string text = "0=0&_tb_token_=" + token + "&banner=&page=1&orderField=0&orderBy=1&singleId=&singleIdNum=&singleIdMinNum=&action=ViewPersonalSaleItemAction&event_submit_do_delete_goods_on_sale=1";
+			string postData = "0=0&_tb_token_=" + token + "&banner=&page=1&orderField=0&orderBy=1&singleId=&singleIdNum=&singleIdMinNum=&action=ViewPersonalSaleItemAction&event_submit_do_delete_goods_on_sale=1";
 			for (int i = 0; i < items.Count; i++)
 			{
 				ShopItem shopItem = (ShopItem)items[i];
-				text = text + "&selectedIds=" + shopItem.b;
+				postData = postData + "&selectedIds=" + shopItem.b;
 			}
-			this.client.GetHtml(url, text);
+			this.client.GetHtml(url, postData);
 		}
 
 		public void RelistItems(ArrayList items, bool tmall, string token)
 		{
-			string text;
+			string url;
 			if (tmall)
 			{
-				text = "http://sell.tmall.com/auction/goods/goods_in_stock.htm";
+				url = "http://sell.tmall.com/auction/goods/goods_in_stock.htm";
 			}
 			else
 			{
-				text = "https://sell.taobao.com/auction/merchandise/auction_list.htm?type=11";
+				url = "https://sell.taobao.com/auction/merchandise/auction_list.htm?type=11";
 			}
 			string postData = "0=0&_tb_token_=" + token + "&pageName=goodsInStock&banner=0&page=1&orderField=1&orderBy=0&otherOrderBy=0&otherOrderBy2=0&singleId=&singleIdNum=&singleIdMinNum=&x_id=1979de617b5ee1606b96f5ccddf3e6068&isarchive=false&action=ViewPersonalSaleItemAction&distributionIds=&lastStartRow=%24q.lastStartRow&lastStopRow=%24q.lastStopRow&lastPageSize=0&shopCatName=%C8%AB%B2%BF%B7%D6%C0%E0&title=%D5%FD%B0%E6%C2%FA%B0%FC%D3%CA%D6%D0%B9%FA%CE%B4%BD%E2%D6%AE%C3%D5&searchPriceFrom=&searchPriceTo=&state=0&outerId=&searchNumFrom=&searchNumTo=&topCategory=&scatid=&operate=&operate=&event_submit_do_delete=&event_submit_do_up_shelf=1&pageNO=";
 			for (int i = 0; i < items.Count; i++)
@@ -554,7 +531,7 @@ namespace Taobao.Seller
 			{
 				this.client.Referer = "https://sell.taobao.com/auction/merchandise/auction_list.htm?type=11";
 			}
-			this.client.GetHtml(text, postData);
+			this.client.GetHtml(url, postData);
 		}
 
 		public void UpShelfAuctionItems(ArrayList items, bool tmall, string token)
@@ -568,19 +545,19 @@ namespace Taobao.Seller
 			{
 				url = "http://sell.taobao.com/auction/commodity/auction_list.htm?type=1";
 			}
-			string text = "0=0&_tb_token_=" + token + "&orderField=publishTime&status=myOff&orderType=desc&oldPage=0&type=1&isFirstLogin=false&shopCatName=&searchKeyword=&outID=&category=&scatid=&startNum=&endNum=&startPrice=&endPrice=&event_submit_do_execute_up_shelf=1&action=goodsmanager%2FGoodsUpShelfAction&name=up&page=1";
+			string postData = "0=0&_tb_token_=" + token + "&orderField=publishTime&status=myOff&orderType=desc&oldPage=0&type=1&isFirstLogin=false&shopCatName=&searchKeyword=&outID=&category=&scatid=&startNum=&endNum=&startPrice=&endPrice=&event_submit_do_execute_up_shelf=1&action=goodsmanager%2FGoodsUpShelfAction&name=up&page=1";
 			for (int i = 0; i < items.Count; i++)
 			{
 				ShopItem shopItem = (ShopItem)items[i];
 				if (i == 0)
 				{
-					text += "&selectedItemIds=";
+					postData += "&selectedItemIds=";
 				}
 				else
 				{
-					text += ",";
+					postData += ",";
 				}
-				text += shopItem.b;
+				postData += shopItem.b;
 			}
 			if (tmall)
 			{
@@ -590,7 +567,7 @@ namespace Taobao.Seller
 			{
 				this.client.Referer = "http://sell.taobao.com/auction/goods/goods_in_stock.htm";
 			}
-			this.client.GetHtml(url, text);
+			this.client.GetHtml(url, postData);
 		}
 
 		public void DeleteInStockItems(ArrayList items, bool tmall, string token)
@@ -606,13 +583,13 @@ namespace Taobao.Seller
 			}
 			// This in-stock delete sends the same event name as the on-sale delete, with only the
 			// URL being different.
-			string text = "0=0&_tb_token_=" + token + "&banner=&page=1&orderField=0&orderBy=1&singleId=&singleIdNum=&singleIdMinNum=&action=ViewPersonalSaleItemAction&event_submit_do_delete_goods_on_sale=1";
+			string postData = "0=0&_tb_token_=" + token + "&banner=&page=1&orderField=0&orderBy=1&singleId=&singleIdNum=&singleIdMinNum=&action=ViewPersonalSaleItemAction&event_submit_do_delete_goods_on_sale=1";
 			for (int i = 0; i < items.Count; i++)
 			{
 				ShopItem shopItem = (ShopItem)items[i];
-				text = text + "&selectedIds=" + shopItem.b;
+				postData = postData + "&selectedIds=" + shopItem.b;
 			}
-			this.client.GetHtml(url, text);
+			this.client.GetHtml(url, postData);
 		}
 	}
 }
