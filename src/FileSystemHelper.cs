@@ -4,7 +4,7 @@ namespace Taobao.Seller
 
 	internal class FileSystemHelper
 	{
-		public string e(string fileName)
+		public string GetExtension(string fileName)
 		{
 			return Path.GetExtension(fileName);
 		}

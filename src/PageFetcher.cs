@@ -49,13 +49,11 @@ namespace Taobao.Seller
 			try
 			{
 				req = (HttpWebRequest) WebRequest.Create(sUrl);
-				WebProxy proxy;
 				if ((this.proxyUrl != null) && (this.proxyUrl != ""))
 				{
-					proxy = new WebProxy();
+					WebProxy proxy = new WebProxy();
 					proxy.Address = new Uri(this.proxyUrl);
-					WebProxy wp = proxy;
-					req.Proxy = wp;
+					req.Proxy = proxy;
 				}
 				req.ContentType = "application/x-www-form-urlencoded";
 				req.Method = "GET";
@@ -111,18 +109,18 @@ namespace Taobao.Seller
 					stream = rsp.GetResponseStream();
 					stream1 = new StreamReader(stream, Encoding.GetEncoding(936));
 					MemoryStream memStrm1 = new MemoryStream();
-					int SIZE = 0x5000;
+					int SIZE = 20480;
 					byte[] bytes = new byte[SIZE];
 					for (;;)
 					{
 						int len = stream.Read(bytes, 0, SIZE);
-						if (len == 0x0)
+						if (len == 0)
 						{
 							break;
 						}
-						memStrm1.Write(bytes, 0x0, len);
+						memStrm1.Write(bytes, 0, len);
 					}
-					memStrm1.Seek((long) 0x0, SeekOrigin.Begin);
+					memStrm1.Seek(0, SeekOrigin.Begin);
 					GZipStream gzipStream = new GZipStream(memStrm1, CompressionMode.Decompress);
 					StreamReader stream2 = new StreamReader(gzipStream, Encoding.GetEncoding(this.encoding));
 					try
@@ -191,7 +189,7 @@ namespace Taobao.Seller
 			}
 			httpReq.ContentType = "multipart/form-data; boundary=" + this.boundary;
 			httpReq.Method = "POST";
-			httpReq.Timeout = 0x1d4c0;
+			httpReq.Timeout = 120000;
 			httpReq.CookieContainer = this.http_cookie;
 			httpReq.AllowAutoRedirect = true;
 			httpReq.UserAgent = "taobaoa Assistant V2.0";
@@ -217,11 +215,11 @@ namespace Taobao.Seller
 				sb.Append("\"\r\n\r\n");
 				sb.Append("true");
 				sb.Append("\r\n");
-				reqStream.Write(Encoding.GetEncoding(0xfde9).GetBytes(sb.ToString()), 0x0, Encoding.GetEncoding(0xfde9).GetBytes(sb.ToString()).Length);
+				reqStream.Write(Encoding.UTF8.GetBytes(sb.ToString()), 0, Encoding.UTF8.GetBytes(sb.ToString()).Length);
 				StringBuilder sb1 = new StringBuilder();
 				FileStream fs = new FileStream(sFileName, FileMode.Open, FileAccess.Read);
 				byte[] nbytes = new byte[fs.Length];
-				fs.Read(nbytes, 0x0, (int) fs.Length);
+				fs.Read(nbytes, 0, (int) fs.Length);
 				fs.Close();
 				sb1.Append("--");
 				sb1.Append(this.boundary);
@@ -230,12 +228,12 @@ namespace Taobao.Seller
 				sb1.Append("image");
 				sb1.Append("\";filename=\"");
 				sb1.Append(sRetainFileName + "\"\r\nContent-Type: application/x-zip-compressed\r\n\r\n");
-				reqStream.Write(Encoding.GetEncoding(0xfde9).GetBytes(sb1.ToString()), 0x0, Encoding.GetEncoding(0xfde9).GetBytes(sb1.ToString()).Length);
-				reqStream.Write(nbytes, 0x0, nbytes.Length);
-				reqStream.Write(Encoding.GetEncoding(0xfde9).GetBytes("\r\n"), 0x0, Encoding.GetEncoding(0xfde9).GetBytes("\r\n").Length);
+				reqStream.Write(Encoding.UTF8.GetBytes(sb1.ToString()), 0, Encoding.UTF8.GetBytes(sb1.ToString()).Length);
+				reqStream.Write(nbytes, 0, nbytes.Length);
+				reqStream.Write(Encoding.UTF8.GetBytes("\r\n"), 0, Encoding.UTF8.GetBytes("\r\n").Length);
 				sb = new StringBuilder();
 				sb.Append("--" + this.boundary + "--");
-				reqStream.Write(Encoding.GetEncoding(0xfde9).GetBytes(sb.ToString()), 0x0, Encoding.GetEncoding(0xfde9).GetBytes(sb.ToString()).Length);
+				reqStream.Write(Encoding.UTF8.GetBytes(sb.ToString()), 0, Encoding.UTF8.GetBytes(sb.ToString()).Length);
 			}
 			catch (Exception ex)
 			{
@@ -295,7 +293,7 @@ namespace Taobao.Seller
 				}
 				httpReq.ContentType = "multipart/form-data; boundary=" + this.boundary;
 				httpReq.Method = "POST";
-				httpReq.Timeout = 0x1d4c0;
+				httpReq.Timeout = 120000;
 				httpReq.CookieContainer = this.http_cookie;
 				httpReq.AllowAutoRedirect = true;
 				httpReq.UserAgent = "Mozilla/4.0 (compatible; MSIE 8.0; Windows NT 5.1; SV1; .NET CLR 2.0.50727; .NET CLR 1.1.4322)";
@@ -312,7 +310,7 @@ namespace Taobao.Seller
 					{
 						'@'
 					});
-					string fileExt = new FileSystemHelper().e(fileInfo[1]);
+					string fileExt = new FileSystemHelper().GetExtension(fileInfo[1]);
 					StringBuilder sb = new StringBuilder();
 					sb.Append("--");
 					sb.Append(this.boundary);
@@ -321,18 +319,18 @@ namespace Taobao.Seller
 					sb.Append(fileInfo[0]);
 					sb.Append("\";filename=\"");
 					sb.Append(fileInfo[1] + "\"\r\nContent-Type: image/pjpeg\r\n\r\n");
-					byte[] headBytes = Encoding.GetEncoding(0xfde9).GetBytes(sb.ToString());
-					reqStream.Write(headBytes, 0x0, headBytes.Length);
+					byte[] headBytes = Encoding.UTF8.GetBytes(sb.ToString());
+					reqStream.Write(headBytes, 0, headBytes.Length);
 					if (fileExt != "" && System.IO.File.Exists(fileInfo[1]))
 					{
 						FileStream fs = new FileStream(fileInfo[1], FileMode.Open, FileAccess.Read);
 						byte[] nbytes = new byte[fs.Length];
-						fs.Read(nbytes, 0x0, (int) fs.Length);
+						fs.Read(nbytes, 0, (int) fs.Length);
 						fs.Close();
-						reqStream.Write(nbytes, 0x0, nbytes.Length);
+						reqStream.Write(nbytes, 0, nbytes.Length);
 					}
-					byte[] lineBytes = Encoding.GetEncoding(0xfde9).GetBytes("\r\n");
-					reqStream.Write(lineBytes, 0x0, lineBytes.Length);
+					byte[] lineBytes = Encoding.UTF8.GetBytes("\r\n");
+					reqStream.Write(lineBytes, 0, lineBytes.Length);
 				}
 				StringBuilder fields = new StringBuilder();
 				for (int i = 0; i < this.uploadRequestCollection.Count; i++)
@@ -356,8 +354,8 @@ namespace Taobao.Seller
 					fields.Append("\r\n");
 				}
 				fields.Append("--" + this.boundary + "--");
-				byte[] fieldBytes = Encoding.GetEncoding(0xfde9).GetBytes(fields.ToString());
-				reqStream.Write(fieldBytes, 0x0, fieldBytes.Length);
+				byte[] fieldBytes = Encoding.UTF8.GetBytes(fields.ToString());
+				reqStream.Write(fieldBytes, 0, fieldBytes.Length);
 				rsqRsp = (HttpWebResponse) httpReq.GetResponse();
 				this.http_cookie.Add(rsqRsp.Cookies);
 				readerStream = rsqRsp.GetResponseStream();
@@ -410,7 +408,7 @@ namespace Taobao.Seller
 			}
 			httpReq.ContentType = "text/xml; charset=utf-8";
 			httpReq.Method = "POST";
-			httpReq.Timeout = 0x1d4c0;
+			httpReq.Timeout = 120000;
 			httpReq.CookieContainer = this.http_cookie;
 			httpReq.AllowAutoRedirect = true;
 			httpReq.UserAgent = "VCSoapClient";
@@ -422,7 +420,7 @@ namespace Taobao.Seller
 			try
 			{
 				reqStream = httpReq.GetRequestStream();
-				reqStream.Write(Encoding.GetEncoding("utf-8").GetBytes(content), 0x0, Encoding.GetEncoding("utf-8").GetBytes(content).Length);
+				reqStream.Write(Encoding.GetEncoding("utf-8").GetBytes(content), 0, Encoding.GetEncoding("utf-8").GetBytes(content).Length);
 			}
 			catch (Exception ex)
 			{
@@ -459,24 +457,23 @@ namespace Taobao.Seller
 
 		public void DownloadFile(string sUrl, string sLocalFile)
 		{
-			string localFile = sLocalFile;
-			Stream fReader = null;
-			Stream fWriter = null;
+			Stream fileStream = null;
+			Stream responseStream = null;
 			HttpWebRequest httpReq = (HttpWebRequest) WebRequest.Create(sUrl);
 			try
 			{
 				httpReq.CookieContainer = this.http_cookie;
 				httpReq.Headers.Add(this.headerCollection);
-				fReader = System.IO.File.Create(localFile);
-				fWriter = httpReq.GetResponse().GetResponseStream();
-				byte[] buffer = new byte[0x400];
+				fileStream = System.IO.File.Create(sLocalFile);
+				responseStream = httpReq.GetResponse().GetResponseStream();
+				byte[] buffer = new byte[1024];
 				int bytesRead;
 				do
 				{
-					bytesRead = fWriter.Read(buffer, 0x0, buffer.Length);
+					bytesRead = responseStream.Read(buffer, 0, buffer.Length);
 					if (bytesRead > 0)
 					{
-						fReader.Write(buffer, 0x0, bytesRead);
+						fileStream.Write(buffer, 0, bytesRead);
 					}
 				}
 				while (bytesRead > 0);
@@ -487,20 +484,20 @@ namespace Taobao.Seller
 			}
 			finally
 			{
-				if (fReader != null)
+				if (fileStream != null)
 				{
-					fReader.Close();
+					fileStream.Close();
 				}
-				if (fWriter != null)
+				if (responseStream != null)
 				{
-					fWriter.Close();
+					responseStream.Close();
 				}
 			}
 		}
 
 		public void ParseCookieHeader()
 		{
-			string[] listcook = this.CookieHeader.ToString().Split(new char[]
+			string[] listcook = this.CookieHeader.Split(new char[]
 			{
 				';'
 			});
@@ -531,10 +528,10 @@ namespace Taobao.Seller
 			this.SetCookies(container);
 		}
 
-		public void SetCharset(string CookieString)
+		public void SetCharset(string charset)
 		{
-			this.responseVaryEncoding = CookieString;
-			this.encoding = CookieString;
+			this.responseVaryEncoding = charset;
+			this.encoding = charset;
 		}
 
 		private byte[] EncodeString(string str, string encode)
@@ -572,7 +569,7 @@ namespace Taobao.Seller
 			}
 			httpReq.ContentType = "application/x-www-form-urlencoded";
 			httpReq.Method = "POST";
-			httpReq.Timeout = 0x1d4c0;
+			httpReq.Timeout = 120000;
 			httpReq.CookieContainer = this.http_cookie;
 			httpReq.AllowAutoRedirect = true;
 			httpReq.UserAgent = "Mozilla/4.0 (compatible; MSIE 8.0; Windows NT 5.1; SV1; .NET CLR 2.0.50727; .NET CLR 1.1.4322)";
@@ -639,9 +636,9 @@ namespace Taobao.Seller
 			this.http_cookie = http_cookie;
 		}
 
-		public void SetFormCharset(string CookieString)
+		public void SetFormCharset(string charset)
 		{
-			this.responseVaryEncoding = CookieString;
+			this.responseVaryEncoding = charset;
 		}
 	}
 }
