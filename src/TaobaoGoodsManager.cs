@@ -56,70 +56,66 @@ namespace Taobao.Seller
             string startUrl = "http://sell.taobao.com/auction/merchandise/auction_list.htm?type=1";
             string postData = "0=0";
 
-            // f and g are appended as they are, while the other query fields pass through bb. Only
-            // this query sends query.i as banner.
-            postData += "&_tb_token_=" + token + "&pageName=goodsOnSale&orderField=4&banner=" + bb(query.i) + "&orderType=0&singleId=&singleIdNum=&singleIdMinNum=&distributionIds=&action=goodsmanager/GoodsManageAction&event_submit_do_recommend=&event_submit_do_delete=&event_submit_do_off_shelf=&event_submit_do_unrecommend=&event_submit_do_set_lighting_auction=&recommend=&shopCatName=&operate=&pageNO=&searchKeyword=" + bb(query.b) + "&outId=" + bb(query.c) + "&category=&scatid=" + bb(query.h) + "&startNum=" + bb(query.d) + "&endNum=" + bb(query.e) + "&startPrice=" + query.f + "&endPrice=" + query.g + "&page=" + query.a;
+            // f and g are appended as they are, while the other query fields pass through
+            // EncodeQueryValue. Only this query sends query.i as banner.
+            postData += "&_tb_token_=" + token + "&pageName=goodsOnSale&orderField=4&banner=" + EncodeQueryValue(query.i) + "&orderType=0&singleId=&singleIdNum=&singleIdMinNum=&distributionIds=&action=goodsmanager/GoodsManageAction&event_submit_do_recommend=&event_submit_do_delete=&event_submit_do_off_shelf=&event_submit_do_unrecommend=&event_submit_do_set_lighting_auction=&recommend=&shopCatName=&operate=&pageNO=&searchKeyword=" + EncodeQueryValue(query.b) + "&outId=" + EncodeQueryValue(query.c) + "&category=&scatid=" + EncodeQueryValue(query.h) + "&startNum=" + EncodeQueryValue(query.d) + "&endNum=" + EncodeQueryValue(query.e) + "&startPrice=" + query.f + "&endPrice=" + query.g + "&page=" + query.a;
 
             string sourceHtml = HttpHelper.GetHtml(startUrl, postData);
 
             // A row counts as an item only if it is a goods-sid tr whose content reaches the 复制链接
             // link. Other rows are skipped.
-            System.Collections.ArrayList itemMatches = ParseContext.GetHandleGroupResult(sourceHtml, "<tr class=.goods-sid.*?>(?<ItemContext>.+?复制链接</a>.+?)</tr>");
+            ArrayList itemMatches = ParseContext.GetHandleGroupResult(sourceHtml, "<tr class=.goods-sid.*?>(?<ItemContext>.+?复制链接</a>.+?)</tr>");
 
             for (int i = 0; i < itemMatches.Count; i++)
             {
                 string itemHtml = ((GroupCollection)itemMatches[i])["ItemContext"].ToString();
 
-                GoodsItem item;
-
-                item = new GoodsItem();
+                GoodsItem item = new GoodsItem();
 
                 item.a = ParseContext.GetHandleGroupResultValue(itemHtml, "selectedIds:(?<1>.+?)\"");
                 item.b = ParseContext.GetHandleGroupResultValue(itemHtml, "title=\"(?<1>.+?)\"");
 
-                GoodsItem temp = item;
-
-                if (temp.b != "")
+                if (item.b != "")
                 {
-                    temp.b = HttpUtility.HtmlDecode(temp.b);
+                    item.b = HttpUtility.HtmlDecode(item.b);
                 }
 
-                temp.c = ParseContext.GetHandleGroupResultValue(itemHtml, "data-price=\"(?<1>.+?)\"");
-                temp.d = ParseContext.GetHandleGroupResultValue(itemHtml, "data-num=\"(?<1>.+?)\"");
+                item.c = ParseContext.GetHandleGroupResultValue(itemHtml, "data-price=\"(?<1>.+?)\"");
+                item.d = ParseContext.GetHandleGroupResultValue(itemHtml, "data-num=\"(?<1>.+?)\"");
 
                 // The stock falls back through data-num, then the itemnum cell, then the goods_num
                 // input value. It stays empty if none match.
-                if (temp.d == "")
+                if (item.d == "")
                 {
-                    temp.d = ParseContext.GetHandleGroupResultValue(itemHtml, "data-num=\"(?<1>.*?)\"");
+                    item.d = ParseContext.GetHandleGroupResultValue(itemHtml, "data-num=\"(?<1>.*?)\"");
                 }
 
-                if (temp.d == "")
+                if (item.d == "")
                 {
-                    temp.d = ParseContext.GetHandleGroupResultValue(itemHtml, "itemnum\">(?<1>.*?)<");
+                    item.d = ParseContext.GetHandleGroupResultValue(itemHtml, "itemnum\">(?<1>.*?)<");
                 }
 
-                if (temp.d == "")
+                if (item.d == "")
                 {
-                    temp.d = ParseContext.GetHandleGroupResultValue(itemHtml, "goods_num.+?value=\"(?<1>.*?)\"");
+                    item.d = ParseContext.GetHandleGroupResultValue(itemHtml, "goods_num.+?value=\"(?<1>.*?)\"");
                 }
 
 
                 // Taken from the first td after the element whose value is 上架.
-                temp.f = ParseContext.GetHandleGroupResultValue(itemHtml, "value=\"上架\".+?<td >(?<1>.*?)<");
+                item.f = ParseContext.GetHandleGroupResultValue(itemHtml, "value=\"上架\".+?<td >(?<1>.*?)<");
                 // Matches a four-two-two digit date and an hh:mm time. A <br /> between them
                 // becomes a space.
-                temp.h = ParseContext.GetHandleGroupResultValue(itemHtml, "(?<1>....\\-..\\-.. ..:..)</td>");
+                item.h = ParseContext.GetHandleGroupResultValue(itemHtml, "(?<1>....\\-..\\-.. ..:..)</td>");
 
-                if (temp.h != "")
+                if (item.h != "")
                 {
-                    temp.h = temp.h.Replace("<br />", " ");
+                    item.h = item.h.Replace("<br />", " ");
                 }
 
-                temp.e = ParseContext.GetHandleGroupResultValue(itemHtml, "商家编码：(?<1>.*?)<");
-                temp.j = false;
+                item.e = ParseContext.GetHandleGroupResultValue(itemHtml, "商家编码：(?<1>.*?)<");
+                item.j = false;
 
-                productArray.Add(temp);
+                productArray.Add(item);
 
             }
 
@@ -129,11 +125,11 @@ namespace Taobao.Seller
                 totalCount = ParseContext.GetHandleGroupResultValue(sourceHtml, "<li>共有(?<1>.+?)条记录");
             }
 
-            // Only a page that yields no rows is handed to aa. When rows are found, error is
+            // Only a page that yields no rows is handed to ReadPageError. When rows are found, error is
             // always returned empty.
             if (productArray.Count == 0)
             {
-                aa(sourceHtml, ref error);
+                ReadPageError(sourceHtml, ref error);
             }
 
             return productArray;
@@ -214,71 +210,67 @@ namespace Taobao.Seller
             string postData = "0=0";
 
             // Same form as the on-sale query, but posted to type=11 and with an empty banner.
-            postData += "&_tb_token_=" + token + "&pageName=goodsOnSale&orderField=4&banner=&orderType=0&singleId=&singleIdNum=&singleIdMinNum=&distributionIds=&action=goodsmanager/GoodsManageAction&event_submit_do_recommend=&event_submit_do_delete=&event_submit_do_off_shelf=&event_submit_do_unrecommend=&event_submit_do_set_lighting_auction=&recommend=&shopCatName=&operate=&pageNO=&searchKeyword=" + bb(query.b) + "&outId=" + bb(query.c) + "&category=&scatid=" + bb(query.h) + "&startNum=" + bb(query.d) + "&endNum=" + bb(query.e) + "&startPrice=" + query.f + "&endPrice=" + query.g + "&page=" + query.a;
+            postData += "&_tb_token_=" + token + "&pageName=goodsOnSale&orderField=4&banner=&orderType=0&singleId=&singleIdNum=&singleIdMinNum=&distributionIds=&action=goodsmanager/GoodsManageAction&event_submit_do_recommend=&event_submit_do_delete=&event_submit_do_off_shelf=&event_submit_do_unrecommend=&event_submit_do_set_lighting_auction=&recommend=&shopCatName=&operate=&pageNO=&searchKeyword=" + EncodeQueryValue(query.b) + "&outId=" + EncodeQueryValue(query.c) + "&category=&scatid=" + EncodeQueryValue(query.h) + "&startNum=" + EncodeQueryValue(query.d) + "&endNum=" + EncodeQueryValue(query.e) + "&startPrice=" + query.f + "&endPrice=" + query.g + "&page=" + query.a;
 
             string sourceHtml = HttpHelper.GetHtml(startUrl, postData);
 
-            System.Collections.ArrayList itemMatches = ParseContext.GetHandleGroupResult(sourceHtml, "<tr class=.goods-sid.*?>(?<ItemContext>.+?复制链接</a>.+?)</tr>");
+            ArrayList itemMatches = ParseContext.GetHandleGroupResult(sourceHtml, "<tr class=.goods-sid.*?>(?<ItemContext>.+?复制链接</a>.+?)</tr>");
 
             for (int i = 0; i < itemMatches.Count; i++)
             {
                 string itemHtml = ((GroupCollection)itemMatches[i])["ItemContext"].ToString();
 
-                GoodsItem item;
-
-                item = new GoodsItem();
+                GoodsItem item = new GoodsItem();
 
                 item.a = ParseContext.GetHandleGroupResultValue(itemHtml, "selectedIds:(?<1>.+?)\"");
                 item.b = ParseContext.GetHandleGroupResultValue(itemHtml, "title=\"(?<1>.+?)\"");
 
-                GoodsItem temp = item;
-
-                if (temp.b != "")
+                if (item.b != "")
                 {
-                    temp.b = HttpUtility.HtmlDecode(temp.b);
+                    item.b = HttpUtility.HtmlDecode(item.b);
                 }
 
-                temp.c = ParseContext.GetHandleGroupResultValue(itemHtml, "data-price=\"(?<1>.+?)\"");
-                temp.d = ParseContext.GetHandleGroupResultValue(itemHtml, "data-num=\"(?<1>.+?)\"");
+                item.c = ParseContext.GetHandleGroupResultValue(itemHtml, "data-price=\"(?<1>.+?)\"");
+                item.d = ParseContext.GetHandleGroupResultValue(itemHtml, "data-num=\"(?<1>.+?)\"");
 
-                if (temp.d == "")
+                if (item.d == "")
                 {
-                    temp.d = ParseContext.GetHandleGroupResultValue(itemHtml, "data-num=\"(?<1>.*?)\"");
+                    item.d = ParseContext.GetHandleGroupResultValue(itemHtml, "data-num=\"(?<1>.*?)\"");
                 }
 
-                if (temp.d == "")
+                if (item.d == "")
                 {
-                    temp.d = ParseContext.GetHandleGroupResultValue(itemHtml, "itemnum\">(?<1>.*?)<");
+                    item.d = ParseContext.GetHandleGroupResultValue(itemHtml, "itemnum\">(?<1>.*?)<");
                 }
 
-                if (temp.d == "")
+                if (item.d == "")
                 {
-                    temp.d = ParseContext.GetHandleGroupResultValue(itemHtml, "goods_num.+?value=\"(?<1>.*?)\"");
+                    item.d = ParseContext.GetHandleGroupResultValue(itemHtml, "goods_num.+?value=\"(?<1>.*?)\"");
                 }
 
                 // First tries the right-aligned cell after data-num, then a right-aligned td whose
                 // width starts with 10.
-                temp.f = ParseContext.GetHandleGroupResultValue(itemHtml, "data-num=\".+?align=\"right\">(?<1>.*?)<");
+                item.f = ParseContext.GetHandleGroupResultValue(itemHtml, "data-num=\".+?align=\"right\">(?<1>.*?)<");
 
-                if (temp.f == "")
+                if (item.f == "")
                 {
-                    temp.f = ParseContext.GetHandleGroupResultValue(itemHtml, "<td width=.10.. align=.right.>(?<1>.+?)</");
+                    item.f = ParseContext.GetHandleGroupResultValue(itemHtml, "<td width=.10.. align=.right.>(?<1>.+?)</");
                 }
 
                 // Here the date and the time are split by <br />. After the replace they read as
                 // one line with a space.
-                temp.h = ParseContext.GetHandleGroupResultValue(itemHtml, "(?<1>....\\-..\\-..<br />.+?)</td>");
+                item.h = ParseContext.GetHandleGroupResultValue(itemHtml, "(?<1>....\\-..\\-..<br />.+?)</td>");
 
-                if (temp.h != "")
+                if (item.h != "")
                 {
-                    temp.h = temp.h.Replace("<br />", " ");
+                    item.h = item.h.Replace("<br />", " ");
                 }
 
-                temp.e = ParseContext.GetHandleGroupResultValue(itemHtml, "商家编码：(?<1>.*?)<");
+                item.e = ParseContext.GetHandleGroupResultValue(itemHtml, "商家编码：(?<1>.*?)<");
                 // The on-sale query sets j to false. Here it is always true.
-                temp.j = true;
+                item.j = true;
 
-                productArray.Add(temp);
+                productArray.Add(item);
 
             }
 
@@ -289,7 +281,7 @@ namespace Taobao.Seller
 
             if (productArray.Count == 0)
             {
-                aa(sourceHtml, ref error);
+                ReadPageError(sourceHtml, ref error);
             }
 
             return productArray;

@@ -23,12 +23,12 @@ namespace Taobao.Seller
 			this.HttpHelper.ParseCookieHeader();
 		}
 
-		protected string bb(string value)
+		protected string EncodeQueryValue(string value)
 		{
 			return HtmlPage.GetFormatCodeText(value, 54936);
 		}
 
-		protected void aa(string html, ref string error)
+		protected void ReadPageError(string html, ref string error)
 		{
 			if (html.IndexOf("安全控件登录") != -1)
 			{
