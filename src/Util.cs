@@ -64,7 +64,7 @@ namespace Taobao.Seller
 
                 using (Bitmap fromImage = new Bitmap(bigImageFileName))
                 {
-                    if (fromImage.Width <= (int)400 || File.Exists(smallImageFileName))
+                    if (fromImage.Width <= 400 || File.Exists(smallImageFileName))
                     {
                         return;
                     }
@@ -313,7 +313,7 @@ namespace Taobao.Seller
                 while (realRead > 0)
                 {
 
-                    resultStr += new string(textChar, 0, realRead).ToString();
+                    resultStr += new string(textChar, 0, realRead);
                     realRead = fileReader.Read(textChar, 0, 12800);
                 }
             }
